@@ -1,0 +1,49 @@
+/*
+ * Computes the base-10 logarithm of an eight-byte floating-point value and writes the result's
+ * bytes into the output field. The COBOLData overload decodes the input with BitConverter and
+ * delegates to the double overload, which handles the domain check.
+ */
+using System;
+using Pelvitia.COBOL.Runtime;
+using Pelvitia.COBOL.Runtime.ProgramControl;
+
+namespace Pelvitia.COBOL.Runtime.Intrinsics
+{
+    public class LOG10
+    {
+        public static void JMP8DL10(
+            ILI zaili,
+            Pelvitia.COBOL.COBOLData zaindat,			/* input data */
+            Pelvitia.COBOL.COBOLData zaoutdat			/* return data */
+        )
+        {
+            double temp = BitConverter.ToDouble(zaindat.Block, zaindat.Offset);
+            Pelvitia.COBOL.Runtime.Intrinsics.LOG10.JMP8DL10(zaili, ref temp, zaoutdat);
+        }
+
+        public static void JMP8DL10(
+            ILI zaili,
+            ref double zaindat,			/* input data */
+            Pelvitia.COBOL.COBOLData zaoutdat			/* return data */
+        )
+        {
+            double zzzz;
+
+            zzzz = Math.Log10(zaindat);
+
+            // Negative input makes Math.Log10 return NaN and so gets message 903 and 0.0, as -10
+            // does. Zero yields -Infinity, which is stored without a message. +Infinity and NaN
+            // inputs fail the <= 0 test and keep their results.
+            if (Double.IsNaN(zzzz) || Double.IsPositiveInfinity(zzzz))
+            {
+                if (zaindat <= 0)
+                {
+                    string message = Pelvitia.COBOL.Runtime.ProgramControl.COBOLMessage.JMP1MESS(zaili.ILILIAA.LIAPCBA, 903, 0, null, "LOG10");
+                    zzzz = 0.0;
+                }
+            }
+
+            ByteBlock.Copy(zaoutdat.Block, zaoutdat.Offset, BitConverter.GetBytes(zzzz), 0, zaoutdat.Length);
+        }
+    }
+}
