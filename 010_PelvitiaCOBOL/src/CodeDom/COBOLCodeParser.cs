@@ -13,7 +13,7 @@ namespace Pelvitia.COBOL.CodeDom
 	/// <summary>
 	/// Represents a parser of COBOL code.
 	/// </summary>
-	public class COBOLCodeParser : CodeParser
+	public class COBOLCodeParser : System.CodeDom.Compiler.CodeParser
 	{
 
 		#region Fields

@@ -1,4 +1,3 @@
-using Pelvitia.Gaiji;
 
 namespace Pelvitia.COBOL.Parser
 {

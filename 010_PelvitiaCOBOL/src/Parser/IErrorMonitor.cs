@@ -1,4 +1,3 @@
-using Pelvitia.COBOL.Resource;
 
 namespace Pelvitia.COBOL.Parser
 {

@@ -1,6 +1,5 @@
 using System;
 
-using Pelvitia.Gaiji;
 
 namespace Pelvitia.COBOL.Parser
 {

@@ -1,6 +1,5 @@
 using System;
 using System.CodeDom;
-using Pelvitia.COBOL.CodeDom.Util;
 using Pelvitia.COBOL.Parser;
 
 namespace Pelvitia.COBOL.CodeDom.Builder

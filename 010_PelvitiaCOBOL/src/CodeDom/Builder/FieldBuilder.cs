@@ -2,7 +2,6 @@ using System;
 using System.CodeDom;
 using Pelvitia.COBOL.CodeDom;
 using Pelvitia.COBOL.CodeDom.SourceTemplates;
-using Pelvitia.COBOL.CodeDom.Utilities;
 using Pelvitia.COBOL.Parser;
 
 

@@ -1,5 +1,4 @@
 using System.CodeDom;
-using Pelvitia.COBOL.CodeDom.Utilities;
 using Pelvitia.COBOL.Parser;
 
 

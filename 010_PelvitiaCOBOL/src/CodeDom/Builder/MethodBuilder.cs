@@ -54,6 +54,24 @@ namespace Pelvitia.COBOL.CodeDom.Builder
         // 有効性チェック用のアクセスキーワードフラグ
         private bool hasAccessPhrase;
 
+        public MethodBuilder(CodeCell lastCodeCell, CodeBuilder parent, bool instance)
+            : base(lastCodeCell, parent)
+        {
+            // Access stays public unless an access phrase changes it; a factory method is static.
+            attributes = MemberAttributes.Public;
+            if (!instance) attributes = (attributes & ~MemberAttributes.ScopeMask) | MemberAttributes.Static;
+            memberKind = MemberKind.Method;
+            sentencesStartPoint = new Point(-1, -1);
+            parameterNames = new System.Collections.ArrayList();
+        }
+
+        private void SetSentencesStartPoint(CodeCell codeCell)
+        {
+            int line, column;
+            codeCell.Source.GetTextPosition(codeCell.StartIndex, out line, out column);
+            sentencesStartPoint = new Point(column, line);
+        }
+
         /// <summary>メソッド属性を取得/設定します。
         /// </summary>
         public MemberAttributes Attributes

@@ -1,5 +1,4 @@
 using System.Collections;
-using Pelvitia.COBOL.CodeDom.Util;
 using Pelvitia.COBOL.Parser;
 using System.CodeDom;
 

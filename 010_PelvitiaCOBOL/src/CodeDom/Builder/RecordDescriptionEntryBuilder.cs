@@ -1,6 +1,5 @@
 using System;
 using System.CodeDom;
-using Pelvitia.COBOL.CodeDom.Utilities;
 using Pelvitia.COBOL.Parser;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.CodeDom;
-using Pelvitia.COBOL.CodeDom.Resource;
 
 namespace Pelvitia.COBOL.CodeDom.Generator
 {

@@ -117,18 +117,18 @@ namespace Pelvitia.COBOL.CodeDom.Generator {
 
       if (options != null) {
         // Set InternalDebugMode flag.
-        const String InternalDebugOptionName = COBOLCodeGenerator.InternalDebugOptionName;
+        const String InternalDebugOptionName = COBOLCodeGenerator.InternalDebugKey;
         Object internalDebugValue = options[InternalDebugOptionName];
         // Only a boxed Boolean value is honoured; a string such as "true" is ignored.
         if (internalDebugValue is Boolean) this.internalDebugMode = (Boolean)internalDebugValue;
 
         // Set FreeFormat flag.
-        const String FreeFormatOptionName = COBOLCodeGenerator.FreeFormatOptionName;
+        const String FreeFormatOptionName = COBOLCodeGenerator.FreeFormatKey;
         Object freeFormatValue = options[FreeFormatOptionName];
         if (freeFormatValue is Boolean) this.freeFormat = (Boolean)freeFormatValue;
 
         // Set NoAlphal flag.
-        const String NoAlphalOptionName = COBOLCodeGenerator.NoAlphalOptionName;
+        const String NoAlphalOptionName = COBOLCodeGenerator.NoAlphalKey;
         Object noalphalValue = options[NoAlphalOptionName];
         if (noalphalValue is Boolean) this.noalphal = (Boolean)noalphalValue;
       }

@@ -63,7 +63,7 @@ namespace Pelvitia.COBOL.CodeDom.Generator
                 }
 
                 // Only an rvalue whose type is a factory reference is marked explicit.
-                if (type.Kind == TypeReferenceGenerator.ReferenceKind.Factory) {
+                if (type.Kind == TypeReferenceGenerator.TypeKind.Other) {
                     type.ExplicitReference = true;
                 }
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Text;
 using System.CodeDom;
-using Pelvitia.COBOL.CodeDom.Resource;
 using Pelvitia.COBOL.CodeDom.SourceTemplates;
 
 namespace Pelvitia.COBOL.CodeDom.Generator

@@ -1,6 +1,5 @@
 using System;
 using System.CodeDom;
-using Pelvitia.COBOL.CodeDom.Resource;
 using Pelvitia.COBOL.CodeDom.SourceTemplates;
 
 namespace Pelvitia.COBOL.CodeDom.Generator

@@ -6,7 +6,7 @@ using Pelvitia.COBOL.CodeDom.SourceTemplates;
 
 namespace Pelvitia.COBOL.CodeDom.Generator {
     /// <summary>ソース単位の自動生成機を表します。</summary>
-    public partial class SourceUnitGenerator
+    public abstract partial class SourceUnitGenerator
         : MemberGenerator, ISourceUnitTemplateInserter, ISourceTemplateInserter {
 
         private ArrayList otherInternalNames;
@@ -115,6 +115,8 @@ namespace Pelvitia.COBOL.CodeDom.Generator {
         /// </summary>
         /// <param name="context">生成器コンテキスト。</param>
         /// <returns>ソーステンプレート（存在しない場合は <c>null</c>）。</returns>
+        protected abstract SourceUnitTemplate CreateSourceTemplateImpl(GeneratingContext context);
+
         protected virtual SourceUnitTemplate GetSourceTemplateImpl(GeneratingContext context) {
             // A template stored in the code's user data takes priority. Only a newly created
             // template gets the debug-mode flag.

@@ -6,7 +6,6 @@ using System.Collections.Specialized;
 using System.Globalization;
 using System.ComponentModel.Design;
 using Microsoft.Win32;
-using Pelvitia.Utility;
 
 namespace Pelvitia.COBOL.CodeDom.Generator
 {
@@ -393,7 +392,9 @@ namespace Pelvitia.COBOL.CodeDom.Generator
 		public override bool HasRepositorySpecifiersFragment()
 		{
 			// Program specifiers alone do not make this fragment count as present.
-			return 0 < referencedTypes.Count || 0 < referencedProps.Count;
+			foreach (TypeReferenceGenerator type in referencedTypes.Values)
+				if (type.IsDeclared) return true;
+			return 0 < referencedProps.Count;
 		}
 
 		public override void InsertRepositorySpecifiersFragment(COBOLSourceWriter writer)
@@ -812,7 +813,7 @@ namespace Pelvitia.COBOL.CodeDom.Generator
 				parser.IsStructureMode = true;
 
 				code = parser.Parse(
-						(Pelvitia.COBOL.Parser.ISource)tokenizer, monitor);
+						(Pelvitia.COBOL.Parser.ITokenizer)tokenizer, monitor);
 			} finally {
 				// The tokenizer is unbound even when parsing throws.
 				tokenizer.UnbindSource();

@@ -11,6 +11,11 @@ namespace Pelvitia.COBOL.CodeDom.Generator
             Other, Byte, Int16, Int32, Int64, Single, Double, Char, Void, COBOLBoolean
         }
 
+        /// <summary>Marker type that stands for the COBOL boolean (PIC 1) in a CodeDom graph.</summary>
+        public sealed class COBOLBoolean
+        {
+        }
+
         public enum TypeCategory
         {
             Unknown, Class, Interface, Enum, Delegate
@@ -95,13 +100,17 @@ namespace Pelvitia.COBOL.CodeDom.Generator
                 hidden = true;
         }
 
+        /// <summary>Whether GenerateImpl writes a REPOSITORY entry for this reference.</summary>
+        public bool IsDeclared
+        {
+            get { return !hidden && explicitReference && !self && (Kind == TypeKind.Other || directReference); }
+        }
+
         protected override void GenerateImpl(GeneratingContext context)
         {
             // Only explicit, visible references that do not point to the type itself are declared.
             // Primitive kinds are declared only when referenced directly.
-            if (hidden || !explicitReference) return;
-            if (self) return;
-            if (Kind != TypeKind.Other && !directReference) return;
+            if (!IsDeclared) return;
 
             String kindName;
             switch (Category)

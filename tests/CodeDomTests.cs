@@ -1,0 +1,88 @@
+using System.CodeDom;
+using System.Linq;
+using System.CodeDom.Compiler;
+using System.IO;
+using Pelvitia.COBOL;
+using Pelvitia.COBOL.Parser;
+using Xunit;
+
+namespace Pelvitia.COBOL.Tests
+{
+    public class CodeDomTests
+    {
+        internal const string HelloClass =
+            "       IDENTIFICATION DIVISION.\n" +
+            "       CLASS-ID. HELLO.\n" +
+            "       OBJECT.\n" +
+            "       DATA DIVISION.\n" +
+            "       WORKING-STORAGE SECTION.\n" +
+            "       01 COUNTER PIC S9(9) COMP-5.\n" +
+            "       PROCEDURE DIVISION.\n" +
+            "       METHOD-ID. INCREMENT.\n" +
+            "       PROCEDURE DIVISION.\n" +
+            "           ADD 1 TO COUNTER.\n" +
+            "       END METHOD INCREMENT.\n" +
+            "       END OBJECT.\n" +
+            "       END CLASS HELLO.\n";
+
+        internal static CodeCompileUnit Parse(CodeDomProvider provider, string text)
+        {
+            return provider.CreateParser().Parse(new StringReader(text));
+        }
+
+        internal static string Generate(CodeDomProvider provider, CodeCompileUnit unit)
+        {
+            var writer = new StringWriter();
+            provider.GenerateCodeFromCompileUnit(unit, writer, new CodeGeneratorOptions());
+            return writer.ToString();
+        }
+
+        [Fact]
+        public void ParsesClassWithFieldAndMethod()
+        {
+            CodeCompileUnit unit = Parse(new COBOLCodeProvider(), HelloClass);
+            CodeTypeDeclaration type = unit.Namespaces[0].Types[0];
+            Assert.Equal("HELLO", type.Name);
+            Assert.Contains(type.Members.Cast<CodeTypeMember>(), m => m is CodeMemberField && m.Name == "COUNTER");
+            Assert.Contains(type.Members.Cast<CodeTypeMember>(), m => m is CodeMemberMethod && m.Name == "INCREMENT");
+        }
+
+        [Fact]
+        public void RegeneratesParsedClassWithItsBody()
+        {
+            var provider = new COBOLCodeProvider();
+            string text = Generate(provider, Parse(provider, HelloClass));
+            Assert.Contains("CLASS-ID. HELLO.", text);
+            Assert.Contains("01 COUNTER PIC S9(9) COMP-5.", text);
+            Assert.Contains("ADD 1 TO COUNTER.", text);
+            Assert.Contains("END METHOD INCREMENT.", text);
+        }
+
+        [Fact]
+        public void GeneratesClassFromGraph()
+        {
+            var type = new CodeTypeDeclaration("GREETER");
+            type.Members.Add(new CodeMemberField(typeof(int), "TOTAL"));
+            type.Members.Add(new CodeMemberMethod { Name = "RESET", Attributes = MemberAttributes.Public });
+            var ns = new CodeNamespace("DEMO");
+            ns.Types.Add(type);
+            var unit = new CodeCompileUnit();
+            unit.Namespaces.Add(ns);
+
+            string text = Generate(new COBOLCodeProvider(), unit);
+            Assert.Contains("CLASS-ID. GREETER", text);
+            Assert.Contains("TOTAL", text);
+            Assert.Contains("AS \"RESET\".", text);
+            Assert.DoesNotContain("REPOSITORY", text);
+            Assert.Contains("END CLASS GREETER.", text);
+        }
+
+        [Fact]
+        public void ReportsSyntaxErrorWithLine()
+        {
+            var ex = Assert.ThrowsAny<System.Exception>(() =>
+                Parse(new COBOLCodeProvider(), "       IDENTIFICATION DIVISION.\n       CLASS-ID. HELLO INHERITS.\n       END CLASS HELLO.\n"));
+            Assert.Contains("(2)", ex.Message);
+        }
+    }
+}
