@@ -1000,7 +1000,7 @@ namespace Pelvitia.COBOL.Runtime.Nucleus
         /// </summary>
         internal ExternalFloating(
             Pelvitia.COBOL.COBOLData zasrcData,
-            Pelvitia.COBOL.Runtime.NumericType type,
+            Pelvitia.COBOL.Runtime.Nucleus.NumericType type,
             Pelvitia.COBOL.Runtime.NumericInfo zasrcInfo,
             Pelvitia.COBOL.Runtime.NumericInfo zadstInfo,
             int zadstSize)

@@ -4,9 +4,6 @@
  */
 using System;
 using Pelvitia.COBOL.Runtime;
-using Pelvitia.COBOL.Runtime.File;
-using Pelvitia.COBOL.Runtime.File.IMPL;
-using Pelvitia.COBOL.Runtime.File.Nucleus;
 
 using String = System.String;
 using Double = System.Double;

@@ -2,7 +2,6 @@ using System;
 
 using String = System.String;
 using Pelvitia.COBOL.Runtime;
-using Pelvitia.COBOL.Runtime.File;
 
 #region Search All
 namespace Pelvitia.COBOL.Runtime.Nucleus

@@ -11,12 +11,7 @@
 using System;
 using System.Text;
 using Pelvitia.COBOL.Runtime.ProgramControl;
-using Pelvitia.COBOL.Runtime.ObjectControl;
-using Pelvitia.COBOL.Runtime.Execution;
-using Pelvitia.COBOL.Runtime.Execution.Verbs;
-using Pelvitia.COBOL.Runtime.Execution.Messages;
 
-using ZCOBKOB4;
 
 namespace Pelvitia.COBOL.Runtime.Nucleus
 {

@@ -4,7 +4,6 @@
  */
 using System;
 using System.Windows.Forms;
-using Pelvitia.COBOL.Runtime.Display;
 using Pelvitia.COBOL;
 
 namespace Pelvitia.COBOL.Runtime

@@ -7,7 +7,7 @@ using System;
 using Pelvitia.COBOL.Runtime;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class ASIN
     {
@@ -18,7 +18,7 @@ namespace Pelvitia.COBOL.Runtime.Intrinsics
         )
         {
             double temp = BitConverter.ToDouble(zaindat.Block, zaindat.Offset);
-            Pelvitia.COBOL.Runtime.Intrinsics.ASIN.JMP8DASN(zaili, ref temp, zaoutdat);
+            Pelvitia.COBOL.Runtime.IntrinsicFunction.ASIN.JMP8DASN(zaili, ref temp, zaoutdat);
         }
 
         public static void JMP8DASN(

@@ -9,7 +9,7 @@
  */
 using System;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     using Pelvitia.COBOL.Runtime;
     using Pelvitia.COBOL.Runtime.ProgramControl;

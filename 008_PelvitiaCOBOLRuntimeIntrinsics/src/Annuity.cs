@@ -12,7 +12,7 @@ using System.Text;
 using Pelvitia.COBOL;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class Annuity
     {

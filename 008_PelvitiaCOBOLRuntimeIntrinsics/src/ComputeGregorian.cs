@@ -4,7 +4,7 @@
  */
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     internal class ComputeGregorian
     {

@@ -7,7 +7,7 @@
 using System;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     /// Intrinsics（CURRENT-DATE)

@@ -5,7 +5,7 @@
  */
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     /// Intrinsics（DATE-OF-INTEGER)

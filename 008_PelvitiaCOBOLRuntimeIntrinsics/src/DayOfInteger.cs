@@ -6,7 +6,7 @@
  */
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     /// Intrinsics（DAY-OF-INTEGER)

@@ -8,7 +8,7 @@
  */
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     /// Intrinsics（INTEGER-OF-DAY)

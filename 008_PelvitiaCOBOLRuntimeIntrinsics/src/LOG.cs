@@ -7,7 +7,7 @@ using System;
 using Pelvitia.COBOL.Runtime;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class LOG
     {
@@ -18,7 +18,7 @@ namespace Pelvitia.COBOL.Runtime.Intrinsics
         )
         {
             double temp = BitConverter.ToDouble(zaindat.Block, zaindat.Offset);
-            Pelvitia.COBOL.Runtime.Intrinsics.LOG.JMP8DLOG(zaili, ref temp, zaoutdat);
+            Pelvitia.COBOL.Runtime.IntrinsicFunction.LOG.JMP8DLOG(zaili, ref temp, zaoutdat);
         }
 
         public static void JMP8DLOG(

@@ -12,7 +12,7 @@ using System.Text;
 
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     /// Intrinsics（NATIONAL-OF)

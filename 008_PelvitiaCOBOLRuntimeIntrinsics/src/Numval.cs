@@ -11,7 +11,7 @@ using Pelvitia.COBOL.Runtime.ProgramControl;
 using Pelvitia.COBOL.Runtime.Nucleus;
 using Pelvitia.COBOL.Runtime;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class Numval
     {

@@ -10,7 +10,7 @@
  */
 using System;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     ///     Binary-Value PAS (PACK-ARRAY-SUM)

@@ -8,7 +8,7 @@
  */
 using System;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     ///     Float PAS (PACK-ARRAY-SUM)

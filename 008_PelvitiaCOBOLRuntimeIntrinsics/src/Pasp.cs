@@ -7,7 +7,7 @@
  */
 using System;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     ///     Packed decimal PAS (PACK-ARRAY-SUM)

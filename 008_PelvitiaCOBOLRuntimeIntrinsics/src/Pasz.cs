@@ -5,7 +5,7 @@
  * a double for Statistics.JMP8PACF. The shared IntrinsicsInfo on the ILI's RCB carries the running
  * count, the accumulators and any list of kept values.
  */
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     ///     Zone PAS (PACK-ARRAY-SUM)

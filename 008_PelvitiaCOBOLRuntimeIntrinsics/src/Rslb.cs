@@ -4,7 +4,7 @@
  * with TypeConvert.JMP8XTOB. It then sets intr_int to 127, a code no case in the Statistics
  * switches handles.
  */
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     ///     BD RSL (RESULT)

@@ -6,7 +6,7 @@
  */
 using System;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     /// <summary>
     ///     FL RSL (RESULT)

@@ -7,7 +7,7 @@ using System;
 using Pelvitia.COBOL.Runtime;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class SIN
     {
@@ -18,7 +18,7 @@ namespace Pelvitia.COBOL.Runtime.Intrinsics
         )
         {
             double temp = BitConverter.ToDouble(zaindat.Block, zaindat.Offset);
-            Pelvitia.COBOL.Runtime.Intrinsics.SIN.JMP8DSIN(zaili, ref temp, zaoutdat);
+            Pelvitia.COBOL.Runtime.IntrinsicFunction.SIN.JMP8DSIN(zaili, ref temp, zaoutdat);
         }
 
         public static void JMP8DSIN(

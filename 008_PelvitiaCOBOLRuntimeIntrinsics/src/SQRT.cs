@@ -7,7 +7,7 @@ using System;
 using Pelvitia.COBOL.Runtime;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class SQRT
     {
@@ -18,7 +18,7 @@ namespace Pelvitia.COBOL.Runtime.Intrinsics
         )
         {
             double temp = BitConverter.ToDouble(zaindat.Block, zaindat.Offset);
-            Pelvitia.COBOL.Runtime.Intrinsics.SQRT.JMP8DSRT(zaili, ref temp, zaoutdat);
+            Pelvitia.COBOL.Runtime.IntrinsicFunction.SQRT.JMP8DSRT(zaili, ref temp, zaoutdat);
         }
 
         public static void JMP8DSRT(

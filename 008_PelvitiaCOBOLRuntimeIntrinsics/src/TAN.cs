@@ -6,7 +6,7 @@
 using System;
 using Pelvitia.COBOL.Runtime;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class TAN
     {
@@ -17,7 +17,7 @@ namespace Pelvitia.COBOL.Runtime.Intrinsics
         )
         {
             double temp = BitConverter.ToDouble(zaindat.Block, zaindat.Offset);
-            Pelvitia.COBOL.Runtime.Intrinsics.TAN.JMP8DTAN(zaili, ref temp, zaoutdat);
+            Pelvitia.COBOL.Runtime.IntrinsicFunction.TAN.JMP8DTAN(zaili, ref temp, zaoutdat);
         }
 
         public static void JMP8DTAN(

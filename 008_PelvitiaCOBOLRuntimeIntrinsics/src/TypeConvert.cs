@@ -14,7 +14,7 @@ using Pelvitia.COBOL.Runtime;
 using Pelvitia.COBOL.Runtime.Nucleus;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics {
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction {
     internal class TypeConvert {
         /// <summary>
         /// Number of 16-bit words in a fixbuf; BTOX sign-fills every word above the copied source

@@ -9,7 +9,7 @@ using MessageUtilities = Pelvitia.COBOL.Runtime.ProgramControl.COBOLMessage;
 using Pelvitia.COBOL.Runtime;
 using Pelvitia.COBOL.Runtime.ProgramControl;
 
-namespace Pelvitia.COBOL.Runtime.Intrinsics
+namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 {
     public class UpperCase
     {

@@ -11,6 +11,11 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 {
     class Abend
     {
+        internal static void JMP1ABND(PCB zapcbref, int zacode)
+		{
+			JMP1ABND(zapcbref, zacode, null);
+		}
+
         internal static void JMP1ABND(PCB zapcbref, int zacode, string zamsg)
 		{
 			COBOLRuntimeException vpex;		// COBOL lang. runtime excep.
