@@ -19,7 +19,7 @@ namespace Pelvitia.COBOL.Runtime.Nucleus
     /// store a Single when it is 4 and a Double otherwise, and the To methods read 4 bytes as a
     /// Single when it is 4 and 8 bytes as a Double otherwise.
     /// </summary>
-    internal class InternalFloating : FloatingBase
+    internal partial class InternalFloating : FloatingBase
     {
 
         /// <summary>
