@@ -91,6 +91,16 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
             JMP8RNIB(zaili, wWork, zaArg1Len);
         }
 
+        /// <summary>
+        /// RANDOM: the next value from the seed that JMP8RNIB set, stored as an 8-byte double from 0
+        /// up to but not including 1.
+        /// </summary>
+        public static void JMP8RNDF(ILI zaili, COBOLData zaDest)
+        {
+            double wRand = JMP0RAND(ref RSeed) / (double)0x80000000;
+            Buffer.BlockCopy(BitConverter.GetBytes(wRand), 0, zaDest.Block, zaDest.Offset, 8);
+        }
+
         private static int JMP0RAND(ref int zaseed)
         {
             // In C#'s default unchecked context the int product wraps on overflow, and the mask
