@@ -93,7 +93,7 @@ namespace Pelvitia.COBOL.VisualStudio.CodeDom
 					{
 						string msg = COBOLCodeUtil.GetUserDefinedWordValidityDescription(
 							System.Globalization.CultureInfo.CurrentUICulture,
-							COBOLCodeUtil.UserDefinedWordValidity.Invalid, value);
+							COBOLCodeUtil.UserDefinedWordValidity.AlreadyUsed, value);
 						throw new Exception(msg);
 					}
 					// The class declaration is renamed before the site, so both carry the new

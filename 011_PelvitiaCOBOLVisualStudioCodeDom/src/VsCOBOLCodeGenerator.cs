@@ -103,9 +103,8 @@ namespace Pelvitia.COBOL.VisualStudio.CodeDom
 			COBOLCodeUtil.UserDefinedWordValidity validity = COBOLCodeUtil.ValidateUserDefinedWord(value, System.Text.Encoding.Unicode);
 			switch ( validity )
 			{
-				case COBOLCodeUtil.UserDefinedWordValidity.Null:
 				case COBOLCodeUtil.UserDefinedWordValidity.Empty:
-				case COBOLCodeUtil.UserDefinedWordValidity.OverflowLength:
+				case COBOLCodeUtil.UserDefinedWordValidity.TooLong:
 					throw new ArgumentException( COBOLCodeUtil.GetUserDefinedWordValidityDescription(System.Globalization.CultureInfo.CurrentUICulture, validity, value) );
 
 				default:
