@@ -11,6 +11,10 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 {
     class Abend
     {
+        /// <summary>Abend codes of a relative file's OPEN and CLOSE that JMP5IOER does not take.</summary>
+        internal const int CSABEND = 505;
+        internal const int WCIDABEND = 506;
+
         internal static void JMP1ABND(PCB zapcbref, int zacode)
 		{
 			JMP1ABND(zapcbref, zacode, null);

@@ -283,6 +283,66 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
 
 		internal const byte FC2MANU = 3;
 
+		/// <summary>Open modes in fm1omode, the same values as FC1MINPT to FC1MEXTD.</summary>
+		internal const byte FM1OMIN = FC1MINPT;
+		internal const byte FM1OMIO = FC1MIO;
+		internal const byte FM1OMEX = FC1MOUTP;
+		internal const byte FM1OMRI = FC1MEXTD;
+
+		/// <summary>Access modes in fm2acmod, the same values as FC2SEQ to FC2DYNAM.</summary>
+		internal const byte FM2ACSQ = FC2SEQ;
+		internal const byte FM2ACRN = FC2RANDM;
+		internal const byte FM2ACDY = FC2DYNAM;
+
+		/// <summary>fm1stprm[1] bits of READ: WITH LOCK is HIKAO with HINLCK, WITH NO LOCK HINLCK alone, a READ by key HINXTR.</summary>
+		internal const byte HIKAO = 0x02;
+		internal const byte HINLCK = 0x04;
+		internal const byte HINXTR = FC1RSQRN;
+
+		/// <summary>fm1stprm[0] of a WRITE statement.</summary>
+		internal const byte HNEWRT = FC1SWRIT;
+
+		/// <summary>fm2flag2: variable-length records; fm2flag4: a RELATIVE KEY data item is given.</summary>
+		internal const byte FM2LDPST = FC2RCFMT;
+		internal const byte FM2F4KRN = 0x80;
+
+		/// <summary>rxcerstu of a no-space error.</summary>
+		internal const byte PXRFNSPC = 0x80;
+
+		/// <summary>Access method status codes that IOshowacbx and IOshowrplx return.</summary>
+		internal const int APC_NORMAL_END = 0;
+		internal const int APC_END_OF_FILE = 0x7F01;
+		internal const int APC_ERR_FILE_NOT_EXIST = 0x7F04;
+		internal const int APC_ERR_FILE_NO_DD = 0x7F05;
+		internal const int APC_NO_SPACE = 0x7F06;
+		internal const int APC_ERR_RECORD_LEN = 0x7F08;
+		internal const int APC_ERR_RECORD_MODE = 0x7F09;
+		internal const int APC_ERR_INVALID_FUNCTION = 0x7F11;
+		internal const int APC_ERR_RECORD_LOCK = 0x7F14;
+		internal const int APC_ERR_FUNCTION = 0x7F15;
+		internal const int APC_ERR_BLOCK_LEN = 0x7F16;
+		internal const int APC_ERR_INVALID_READONLY = 0x7F16;
+		internal const int APC_ERR_CODESET = 0x7F17;
+		internal const int APC_ERR_LINEMEAS_INVALID_CHAR = 0x7F17;
+		internal const int APC_ERR_COLLATING = 0x7F18;
+		internal const int APC_ERR_LINEMEAS_CHAR_TRANSLATE = 0x7F18;
+		internal const int APC_ERR_LOCK_TABLE = 0x7F19;
+		internal const int APC_ERR_READ_ONLY = 0x7F23;
+		internal const int APC_ERR_LOCKTABLEFULL = 0x7F24;
+		internal const int APC_ERR_DELIMITER = 0x7F25;
+
+		/// <summary>
+		/// Builds the block over the FMB2 entry at fmb2offset; the fm2 properties read it in place.
+		/// code is the function code of FileInitialize.JMP5FINT.
+		/// </summary>
+		public FMB1cm(byte[] fmb2, int fmb2offset, int code)
+		{
+			fm1symbl1 = 'F'; fm1symbl2 = 'M'; fm1symbl3 = 'B'; fm1symbl4 = '1';
+			fm1fmb2ref = fmb2;
+			fm1fmb2ofs = fmb2offset;
+			fm1stprm = new byte[4];
+		}
+
 		public byte fm1opnst;
 
 		public byte fm1omode;

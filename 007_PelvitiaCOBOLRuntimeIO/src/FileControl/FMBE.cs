@@ -53,6 +53,31 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
     /// <summary>指標EXBA</summary>
     internal Byte[] fmefmbiref;           // FMBI address
 
+    /// <summary>
+    /// Keeps the first declaration of an EXTERNAL file: the FMBI entry, its block built as
+    /// FileInitialize.JMP5FINT builds one, a record area of the maximum record length that every
+    /// declarer shares, and the declaring class or program for yfmbechk's message.
+    /// </summary>
+    internal FMBE(ILI zaili, byte[] zafmbi, int zafmbiofs, int zaiacode)
+    {
+      fmefmbiref = zafmbi;
+      fmefmb2ref = zafmbi;
+      fmefmb2ofs = zafmbiofs;
+      fmeicode = (Byte)zaiacode;
+      FMB1cm[] zafmb1 = new FMB1cm[1];
+      FileInitialize.JMP5FINT(zaili, zaiacode, zafmbi, new int[] { zafmbiofs }, 0, 1, zafmb1);
+      fmefmb1 = zafmb1[0];
+      fmefmb1.fm1record = new COBOLData(new byte[fmefmb1.fm2maxrl], 0, fmefmb1.fm2maxrl);
+      if (zaili.ILILIAA.LIAMETHD)
+      {
+        fmeclsna = zaili.ILILIAA.LIACLSA;
+      }
+      else
+      {
+        fmepgmna = zaili.ILILIAA.LIAPGMA[zaili.ILIPNMN];
+      }
+    }
+
     /// <summary>指標EXBA</summary>
     internal Int32 fmevrkdat
     {

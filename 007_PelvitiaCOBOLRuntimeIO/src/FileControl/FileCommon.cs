@@ -31,6 +31,9 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
         // Response error code
         // ==============================================
         internal const short C0000001 = 0x0000;
+        /// <summary>IOcmfwa results of a thread-sync timeout and error.</summary>
+        internal const int APC_ERR_TIMEOUT = -1;
+        internal const int APC_ERR_SYNC = -2;
         /// <summary>
         /// These values run from 1 upward in the same numbering that JMP5IOER uses for fm1intfs,
         /// where value n reads zlfslang row n - 1; this value 1 would read row 0, status "30" with
@@ -1002,11 +1005,11 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
                     // Function 1 asks DynamicLock with request 6 and function 2 with request 8.
                     // Both pass the same fm1mutex field by reference, so the FCB lock and the
                     // record lock of one file go through one field of the FMB1cm.
-                    zsrc = DynamicLock.JMP1DSYC(zailiref.ILILIAA.LIAPCBA, 6, ref zafmb1ref.fm1mutex, ref zltexep);
+                    zsrc = DynamicLock.JMP1DSYC(zailiref.ILILIAA.LIAPCBA, 6, ref zafmb1ref.fm1mutex, out zltexep);
                     break;
                 // Request record lock
                 case 2:
-                    zsrc = DynamicLock.JMP1DSYC(zailiref.ILILIAA.LIAPCBA, 8, ref zafmb1ref.fm1mutex, ref zltexep);
+                    zsrc = DynamicLock.JMP1DSYC(zailiref.ILILIAA.LIAPCBA, 8, ref zafmb1ref.fm1mutex, out zltexep);
                     break;
             }
             // Any negative result ends in an abort: -1 reports "THREAD-TIMEOUT", -2 reports the
@@ -1140,7 +1143,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
                             // ---->
                             // Lock before FWA->(LIAPCBA)
 
-                            zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 2 , 4 , ref zltexep);
+                            zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 2 , 4 , out zltexep);
                             // If the lock cannot be taken, the new work area is dropped, bit 0x40
                             // of fm1sttu2 is set and the negative code is returned. Only -2 comes
                             // with an exception, whose object and message are copied into fm1excep
@@ -1177,7 +1180,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
                                 zixrtn = 0;
                                 // An unlock failure sets bit 0x40 of fm1sttu2, clears fm1fwa and
                                 // leaves the negative code in zixrtn for the return.
-                                zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 4 , 4 , ref zltexep);
+                                zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 4 , 4 , out zltexep);
                                 if (zixrtn < 0) {
                                     if (zixrtn == -2) {
                                         zafmb1ref.fm1excep = zltexep;
@@ -1235,7 +1238,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
                             // ---->
                             // Lock before FWA->(LIAPCBA)
 
-                            zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 2 , 4 , ref zltexep);
+                            zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 2 , 4 , out zltexep);
                             // If the lock cannot be taken, the work area stays linked and fm1fwa
                             // is kept; only bit 0x40 of fm1sttu2 and the negative return code
                             // report the failure.
@@ -1269,7 +1272,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
                                 // Unlock before FWA->(LIAPCBA)
 
                                 zixrtn = 0;
-                                zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 4 , 4 , ref zltexep);
+                                zixrtn = StaticLock.JMP1SSYC(zailiref.ILILIAA.LIAPCBA, 4 , 4 , out zltexep);
                                 if (zixrtn < 0) {
                                     if (zixrtn == -2) {
                                         zafmb1ref.fm1excep = zltexep;

@@ -1110,6 +1110,19 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
             return ret;
         }
 
+        internal static unsafe byte ScanParmType(int zatype, out uint zalength, out IntPtr zavalueptr, out uint zavalue)
+        {
+            // Finds the parameter of this type in the message given to InitMsgScan: a number comes
+            // back in zavalue, a string as zalength bytes at zavalueptr.
+            uint length, value;
+            Int32* valueptr;
+            byte ret = ScanParmType_unmanaged(zatype, &length, &valueptr, &value);
+            zalength = length;
+            zavalueptr = (IntPtr)valueptr;
+            zavalue = value;
+            return ret;
+        }
+
         /// <summary>
         /// ミドルフレームの関数を呼び出す
         /// ファイルハンドルの取得

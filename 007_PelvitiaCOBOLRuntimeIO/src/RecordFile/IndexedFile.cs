@@ -34,12 +34,12 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			short nkeysu;
 			// This 16-bit count is the same word that fk2altkn reads, so the table holds one entry
 			// more than it: the primary key plus nkeysu alternates.
-			nkeysu = System.BitConverter.ToInt16(fmb2, fmb2offset + FMB1cm.fm2fm2xd);
+			nkeysu = System.BitConverter.ToInt16(fmb2, fmb2offset + fm2fm2xd);
 			this.fk1kyld = new fk1kyinf[nkeysu + 1];
 			int keyTableOffset;
 			// The 32-bit word four bytes after the count is the key table's offset from
 			// fmb2offset, not from the start of the array.
-			keyTableOffset = System.BitConverter.ToInt32(fmb2, fmb2offset + FMB1cm.fm2fm2xd + 4);
+			keyTableOffset = System.BitConverter.ToInt32(fmb2, fmb2offset + fm2fm2xd + 4);
 			int keyIndex;
 			for (keyIndex = 0; keyIndex < nkeysu + 1; keyIndex++ )
 			{
@@ -95,7 +95,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			get
 			{
 				short altKeyCount;
-				altKeyCount = System.BitConverter.ToInt16(this.fm1fmb2ref, this.fm1fmb2ofs + FMB1cm.fm2fm2xd);
+				altKeyCount = System.BitConverter.ToInt16(this.fm1fmb2ref, this.fm1fmb2ofs + fm2fm2xd);
 				return altKeyCount;
 			}
 		}
@@ -108,7 +108,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			get
 			{
 				short segmentKeyCount;
-				segmentKeyCount = System.BitConverter.ToInt16(this.fm1fmb2ref, this.fm1fmb2ofs + FMB1cm.fm2fm2xd + 2);
+				segmentKeyCount = System.BitConverter.ToInt16(this.fm1fmb2ref, this.fm1fmb2ofs + fm2fm2xd + 2);
 				return segmentKeyCount;
 			}
 		}

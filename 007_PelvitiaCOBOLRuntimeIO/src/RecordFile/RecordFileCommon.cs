@@ -852,10 +852,10 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 		internal static int IOput(RCB zarcbref, FWAcom zafwaref, uint zaoptcd, uint zaoptex, int zareclen, int zarplxno)
 		{
 			Int32 zafuncrt = 0;
-			zafwaref.fwarplx[zarplxno].rxrmodcb = zafwaref.fwarplx[zarplxno].rxrmodcb | WAIT_ABANDONED;
+			zafwaref.fwarplx[zarplxno].rxrmodcb |= WAIT_ABANDONED;
 			zafwaref.fwarplx[zarplxno].rxroptcd = zaoptcd;
 			zafwaref.fwarplx[zarplxno].rxroptex = zaoptex;
-			zafwaref.fwarplx[zarplxno].rxrmodcb = zafwaref.fwarplx[zarplxno].rxrmodcb | ZCSETFDB;
+			zafwaref.fwarplx[zarplxno].rxrmodcb |= ZCSETFDB;
 			zafwaref.fwarplx[zarplxno].rxcrecle = zafwaref.fwarplx[zarplxno].rxrrecle = zareclen;
 
 			if (zafwaref.fwaacbx[0].axrfmba.fm1coflg != 0)

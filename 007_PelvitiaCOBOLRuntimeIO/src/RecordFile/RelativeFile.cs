@@ -2218,6 +2218,39 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
         }
 
         /// <summary>
+        /// Stores the record number in fwrarg into fr1relkey in the form that ysetarg reads:
+        /// big-endian binary, native-order COMP-5, zoned with an unsigned zone, or packed with the
+        /// sign 0xF. Returns LCTRUE (0).
+        /// </summary>
+        private int ysetrkey(ILI zaili)
+        {
+            ulong relkeynwk = (uint)((FWAvr)this.fm1fwa).fwrarg;
+            byte[] wkbytes = BitConverter.GetBytes(relkeynwk);
+            switch (this.fr2rkyat)
+            {
+                case (byte)RelativeFile.FC2BINRY:
+                    Array.Reverse(wkbytes);
+                    ByteBlock.Copy(fr1relkey.Block, fr1relkey.Offset, wkbytes, 8 - fr2rkyln, fr2rkyln);
+                    break;
+                case (byte)RelativeFile.FC2COMP5:
+                    ByteBlock.Copy(fr1relkey.Block, fr1relkey.Offset, wkbytes, 0, fr2rkyln);
+                    break;
+                case (byte)RelativeFile.FC2EXDEC:
+                    string wkdigits = relkeynwk.ToString().PadLeft(18, '0');
+                    ByteBlock.Copy(fr1relkey.Block, fr1relkey.Offset, Encoding.ASCII.GetBytes(wkdigits), 18 - fr2rkyln, fr2rkyln);
+                    break;
+                default:
+                    string wkpacked = (relkeynwk.ToString() + "F").PadLeft(2 * fr2rkyln, '0');
+                    for (int i = 0; i < fr2rkyln; i++)
+                    {
+                        fr1relkey.Block[fr1relkey.Offset + i] = Convert.ToByte(wkpacked.Substring(2 * i, 2), 16);
+                    }
+                    break;
+            }
+            return (LCTRUE);
+        }
+
+        /// <summary>
         /// 相対キーから相対レコード番号を求めます。
         /// </summary>
         /// <param name="zaili">ILI構造体</param>
