@@ -689,20 +689,26 @@ namespace Pelvitia.COBOL.Runtime.SQL
 
     public class Win32
     {
+        public const short SQL_ERROR = SqlConst.ZC_SQL_ERROR;
+        public const ushort SQL_CLOSE = SqlConst.ZC_SQL_CLOSE;
+        public const ushort SQL_DROP = SqlConst.ZC_SQL_DROP;
+        public const short SQL_COMMIT = SqlConst.ZC_SQL_COMMIT;
+        public const short SQL_ROLLBACK = SqlConst.ZC_SQL_ROLLBACK;
+
         /// <summary>
         /// The handle comes back through a pointer, so callers need an unsafe context and a fixed
         /// or stack address to receive it.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLAllocEnv(IntPtr* henv);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLFreeEnv(IntPtr henv);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLAllocConnect(IntPtr henv, IntPtr* hdbc);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLFreeConnect(IntPtr hdbc);
 
         /// <summary>
@@ -710,19 +716,19 @@ namespace Pelvitia.COBOL.Runtime.SQL
         /// marshalling vParam as a 32-bit integer here and as a string in the next one, as for a
         /// trace file name.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLSetConnectOptionW
             (IntPtr hdbc, ushort fOption, UInt32 vParam);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLSetConnectOptionW
             (IntPtr hdbc, ushort fOption, string vParam);
 
         /// <summary>
-        /// CharSet.Auto marshals strings as UTF-16 on Windows NT-based systems, matching these W
-        /// entry points. Each length is a short and may be ZC_SQL_NTS.
+        /// CharSet.Unicode marshals strings as UTF-16 on every platform, matching these W
+        /// entry points (unixODBC included). Each length is a short and may be ZC_SQL_NTS.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLConnectW
                   (IntPtr hdbc, 
 		 string szDSN, short cbDSN, 
@@ -733,27 +739,27 @@ namespace Pelvitia.COBOL.Runtime.SQL
         /// For this W function, cbConnStrOutMax counts characters, so the byte buffer behind
         /// szConnStrOut must be twice that size in bytes.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLDriverConnectW(IntPtr hdbc,
             IntPtr hwnd,
             string szConnStrIn, short cbConnStrIn,
             byte* szConnStrOut, short cbConnStrOutMax,
             short* pcbConnStrOut, ushort fDriverCompletion);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLDisconnect(IntPtr hdbc);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLAllocStmt(IntPtr hdbc, IntPtr* hstmt);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLFreeStmt(IntPtr hstmt, ushort foption);
 
         /// <summary>
         /// Returns ZC_SQL_NO_DATA once no messages remain, so calling it repeatedly drains messages
         /// one by one. The state and message land in buffers sized like tsSqlState and tsSqlMsg.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLErrorW(IntPtr henv, IntPtr hdbc,
             IntPtr hstmt, byte* szSqlState, int* pfNativeError,
             byte* szErrorMsg, short cbErrorMsgMax, short* pcbErrorMsg);
@@ -762,11 +768,11 @@ namespace Pelvitia.COBOL.Runtime.SQL
         /// In ODBC, a zero hdbc applies the commit or rollback to every connection on henv, not
         /// only one.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLTransact(IntPtr henv, IntPtr hdbc,
             short ftype);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLSetStmtOption(IntPtr hstmt, 
 ushort foption, UInt32 vparam);
 
@@ -774,23 +780,23 @@ ushort foption, UInt32 vparam);
         /// Prepare once and run many times with SQLExecute. SQLExecDirectW does both steps in a
         /// single call.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLPrepareW(IntPtr hstmt, string szsqlstr, int cbsqlstr);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLExecute(IntPtr hstmt);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLNumResultCols(IntPtr hstmt, short* pccol);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static unsafe extern short SQLRowCount(IntPtr hstmt, int* pcrow);
 
         /// <summary>
         /// crow sets how many parameter sets one execution sends. pirow may be IntPtr.Zero when the
         /// current row number is not wanted.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLParamOptions(IntPtr hstmt, uint crow, IntPtr pirow);
         
 
@@ -798,7 +804,7 @@ ushort foption, UInt32 vparam);
         /// rgbValue and pcbValue are only remembered here; the driver reads them at execute time.
         /// The memory must stay pinned or unmanaged until then, or it reads moved or freed memory.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLBindParameter(IntPtr hstmt,
             ushort ipar, short fParamType, short fCType, short fSqlType, 
 UInt32 cbColDef,
@@ -808,7 +814,7 @@ UInt32 cbColDef,
         /// As with parameters, the buffers are written on each fetch, so they must stay valid until
         /// the column is unbound or the statement is freed.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLBindCol(IntPtr hstmt,
             ushort icol, short fCType, IntPtr rgbValue, int cbValueMax, IntPtr pcbValue);
 
@@ -816,21 +822,21 @@ UInt32 cbColDef,
         /// Produces a result set with one row per procedure parameter, which is then read through
         /// SQLBindCol and SQLFetch.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLProcedureColumnsW(IntPtr hstmt,
             string szProcQualifier, short cbProcQualifier,
             string szProcOwner, short cbProcOwner,
             string szProcName, short cbProcName,
             string szColumnName, short cbColumnName);
 
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLFetch(IntPtr hstmt);
 
         /// <summary>
         /// Unlike SQLFetch, this takes a fetch direction and reports the number of rows fetched
         /// through pcrow.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern unsafe short SQLExtendedFetch(IntPtr hstmt, ushort fFetchType,
             int irow, uint* pcrow, byte* rgfRowStatus);
 
@@ -838,11 +844,11 @@ UInt32 cbColDef,
         /// pcbCursor receives the name's length, and cbCursorMax bounds what is written into
         /// szCursor.
         /// </summary>
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern unsafe short SQLGetCursorNameW(IntPtr hstmt, byte* szCursor,
             short cbCursorMax, short* pcbCursor);
         
-        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Auto)]
+        [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         public static extern short SQLExecDirectW(IntPtr hstmt, string szSqlStr, int cbSqlStr);
 
     }

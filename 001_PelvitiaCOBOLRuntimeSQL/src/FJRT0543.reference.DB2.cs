@@ -76,7 +76,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
 						// A result of -3 is fatal. Any other non-positive result, or a value
 						// outside the three known scopes, falls back to APPLICATION_DOMAIN. For
 						// example, "THREAD" is kept but "PROCESS" becomes APPLICATION_DOMAIN.
-						retcode = COBOLEnvironment.JMP1GPPS(zaili.ILILIAA.LIAPCBA,"CONNECTION_SCOPE","@SQL_CONNECTION_SCOPE",ref  appDomain.asCnnScope,appDomain.asOdbcIFName, 0x03);
+						retcode = COBOLEnvironment.JMP1GPPS(zaili.ILILIAA.LIAPCBA,"CONNECTION_SCOPE","@SQL_CONNECTION_SCOPE",out appDomain.asCnnScope,appDomain.asOdbcIFName, 0x03);
 						if(retcode == -3)
 						{
 							mcMsgPara  = COBOLMessage.JMP1MESS(zaili.ILILIAA.LIAPCBA,COBOLMessage.RTS0371_S_ENVIRONMENTVALUE_ERROR,0,null,"@ODBC_Inf");

@@ -2263,7 +2263,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                  * オプションが指定されていない場合は属性変更の対象外とする。
                  */
                 iftyrgcode = Pelvitia.COBOL.Runtime.ProgramControl.COBOLEnvironment.JMP1GPPS(zarcb.RCBWPCBA, zaServerName,
-                    ZCCNNOPTIONS_STRING[iftzi], ref cpgs_businessvalue, sqlappdomaininfo.asOdbcIFName, 3);
+                    ZCCNNOPTIONS_STRING[iftzi], out cpgs_businessvalue, sqlappdomaininfo.asOdbcIFName, 3);
                 // An option is applied only when the lookup returns a positive code. Commit mode
                 // is the exception and is always applied: any value other than MANUAL or AUTO,
                 // null included, falls to the default case and turns autocommit off.
@@ -2448,7 +2448,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                  * SQLの設定ファイルより業務値を取得する。
                  * オプションが指定されていない場合は属性変更の対象外とする。
                  */
-                iftyrgcode = Pelvitia.COBOL.Runtime.ProgramControl.COBOLEnvironment.JMP1GPPS(zarcb.RCBWPCBA, zaServerName, ZCSTMTOPTIONS_STRING[iftzi], ref cpgs_businessvalue, sqlappdomaininfo.asOdbcIFName, 3);
+                iftyrgcode = Pelvitia.COBOL.Runtime.ProgramControl.COBOLEnvironment.JMP1GPPS(zarcb.RCBWPCBA, zaServerName, ZCSTMTOPTIONS_STRING[iftzi], out cpgs_businessvalue, sqlappdomaininfo.asOdbcIFName, 3);
                 // Statement options need a positive lookup code; there is no fallback like the one
                 // for commit mode.
                 if (iftyrgcode > 0)

@@ -403,10 +403,10 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl {
                 return (0);
             }
 
-            if (zafilename[0] == '\\' || zafilename[1] == ':') {
+            if (Path.IsPathRooted(zafilename)) {
                 sbasefile = zafilename;
             } else {
-                sbasefile = AppDomain.CurrentDomain.BaseDirectory + zafilename;
+                sbasefile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, zafilename);
             }
 
             // A file starting with the bytes FF FE is read as UTF-16 little-endian, and anything

@@ -36,6 +36,11 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 		/// Values stored in PCB.PCBWERRI to name the console or file target; 0 means
 		/// InitCOBOLMessage chose neither, as when only the event log is used.
 		/// </summary>
+		/// <summary>Message numbers of the embedded SQL run-time errors.</summary>
+		internal const int RTS0370_S_POOLS_MEMORY_ERROR = 370;
+		internal const int RTS0371_S_ENVIRONMENTVALUE_ERROR = 371;
+		internal const int RTS0374_S_LINKAGE_PARAMETER_ERROR = 374;
+
 		internal const int ToMsgBox   = 1;
 		internal const int ToSysErr   = 2;
 		internal const int ToFile     = 3;
@@ -208,7 +213,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 		/// Returns the final text whether or not it was output. Format item 0 is the PID/TID
 		/// prefix, items 1 to 8 take zapadtext, and item 9 is the program text.
 		/// </summary>
-		internal static string JMP1MESS(PCB zapcbadr, int zamsgno, uint zaoption, Exception zaexception, params string[] zapadtext)
+		internal static string JMP1MESS(PCB zapcbadr, int zamsgno, uint zaoption, Exception zaexception = null, params string[] zapadtext)
 		{
 			string		si_outmsg;
 
