@@ -12,7 +12,7 @@ namespace Pelvitia.COBOL.Tests
     // Embedded SQL statements of 001 as a compiled program passes them to SQLControl.JMP9SQLI,
     // against this machine's PostgreSQL through the ODBC data source PELVITIA (tests/database).
     [Collection("Console")]
-    public class SqlTests
+    public class SqlTests : IDisposable
     {
         static SqlTests()
         {
@@ -26,6 +26,12 @@ namespace Pelvitia.COBOL.Tests
 
         readonly ILI ili = ProgramControlTests.EnterProgram();
         readonly COBOLData sqlState = Item(5), sqlCode = Item(4), sqlMsg = Item(80);
+
+        // Every connection ends with the test, whether it passed or not.
+        public void Dispose() =>
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_DISCONNECT, connection: new[] { new SqlCommonInfo(SqlCommonInfo.ZCALL, 0, null) });
+
+        void Ok(int result) => Assert.True(result == 0, State + " " + Ascii(sqlMsg));
 
         static COBOLData Item(int length) => new COBOLData(new byte[length], 0, length);
 
@@ -50,7 +56,7 @@ namespace Pelvitia.COBOL.Tests
             SqlCommonInfo[] connection = null, SqlString cursorName = null, SqlUnitInfo cursor = null)
         {
             SqlStatement text = statement == null ? null
-                : new SqlStatement(new SqlString((uint)TIPBCOBOLDataType.COBOLCharacter, statement), SqlStatement.ZCFORNOT, 0, 0, null);
+                : new SqlStatement(new SqlString((uint)TIPBCOBOLDataType.COBOLCharacter, statement), SqlStatement.ZCFORNOT, 1, 0, null);
             return SQLControl.JMP9SQLI(ili, 0, (uint)code, null, text, cursorName, hostVars, items,
                 cursor, null, new SqlUnitInfo(), connection, System, null, new SqlUnitInfo());
         }
@@ -109,6 +115,98 @@ namespace Pelvitia.COBOL.Tests
             Connect("NOSUCH");
             Assert.Equal("IM002", State);
             Assert.True(Code < 0);
+        }
+            static SqlHostVar In(uint number) => new SqlHostVar(SqlHostVar.ZCINVRF, number, 0, 0);
+
+        static SqlHostVar Out(uint number, uint indicator = 0) => new SqlHostVar(SqlHostVar.ZCOUTVRF, number, indicator, 0);
+
+        void Table()
+        {
+            Connect();
+            Immediate("DROP TABLE IF EXISTS pelvitia_items");
+            Immediate("CREATE TABLE pelvitia_items (id INTEGER PRIMARY KEY, name CHAR(8), amount DECIMAL(7,2))");
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+        }
+
+        [Fact]
+        public void InsertUpdateDeleteSelectIntoWithHostVariables()
+        {
+            Table();
+            // ID PIC S9(9) COMP-5, NAME PIC X(8), AMOUNT PIC S9(5)V99 COMP-3.
+            COBOLData id = Item(4), name = Item(8), amount = Item(4), nullFlag = Item(2);
+            var items = new[]
+            {
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, id),
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLCharacter, name),
+                new SqlSUHostVar(Tipb(TIPBCOBOLDataType.COBOLPackedDecimal, 7, 2), amount),
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, nullFlag),
+            };
+            var rows = new[] { (1, "APPLE", new byte[] { 0x00, 0x12, 0x34, 0x5C }), (2, "PEAR", new byte[] { 0x00, 0x00, 0x99, 0x9D }), (3, "PLUM", new byte[] { 0x00, 0x00, 0x10, 0x0C }) };
+            foreach (var (key, text, packed) in rows)
+            {
+                BitConverter.GetBytes(key).CopyTo(id.Block, 0);
+                Encoding.ASCII.GetBytes(text.PadRight(8)).CopyTo(name.Block, 0);
+                packed.CopyTo(amount.Block, 0);
+                Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_INSERT, "INSERT INTO pelvitia_items VALUES (?, ?, ?)", new[] { In(1), In(2), In(3) }, items));
+            }
+            // The same key again breaks the primary key.
+            Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_INSERT, "INSERT INTO pelvitia_items VALUES (?, ?, ?)", new[] { In(1), In(2), In(3) }, items));
+            Assert.Equal("23505", State);
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_ROLLBACK);
+            foreach (var (key, text, packed) in rows)
+            {
+                BitConverter.GetBytes(key).CopyTo(id.Block, 0);
+                Encoding.ASCII.GetBytes(text.PadRight(8)).CopyTo(name.Block, 0);
+                packed.CopyTo(amount.Block, 0);
+                Sql(MULTIBLOCK_FUNC.MC_SQLF_INSERT, "INSERT INTO pelvitia_items VALUES (?, ?, ?)", new[] { In(1), In(2), In(3) }, items);
+            }
+            BitConverter.GetBytes(2).CopyTo(id.Block, 0);
+            Encoding.ASCII.GetBytes("PEACH   ").CopyTo(name.Block, 0);
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE, "UPDATE pelvitia_items SET name = ? WHERE id = ?", new[] { In(2), In(1) }, items));
+            BitConverter.GetBytes(3).CopyTo(id.Block, 0);
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE, "DELETE FROM pelvitia_items WHERE id = ?", new[] { In(1) }, items));
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+            Assert.Equal("1 APPLE 123.45|2 PEACH -9.99", Psql("SELECT string_agg(id || ' ' || trim(name) || ' ' || amount, '|' ORDER BY id) FROM pelvitia_items"));
+
+            // SELECT INTO the same items.
+            BitConverter.GetBytes(2).CopyTo(id.Block, 0);
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_SELECT, "SELECT name, amount FROM pelvitia_items WHERE id = ?", new[] { In(1), Out(2), Out(3) }, items));
+            Assert.Equal("PEACH   ", Ascii(name));
+            Assert.Equal(new byte[] { 0x00, 0x00, 0x99, 0x9D }, amount.Block);
+            BitConverter.GetBytes(9).CopyTo(id.Block, 0);
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_SELECT, "SELECT name, amount FROM pelvitia_items WHERE id = ?", new[] { In(1), Out(2), Out(3) }, items);
+            Assert.Equal("02000", State);
+            Assert.Equal(100, Code);
+            Disconnect();
+        }
+            [Fact]
+        public void CursorDeclareOpenFetchClose()
+        {
+            Table();
+            Immediate("INSERT INTO pelvitia_items VALUES (1, 'APPLE', 1.50), (2, 'PEAR', 2.25), (3, 'PLUM', NULL)");
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+            // NAME PIC X(8), AMOUNT PIC S9(5)V99 SIGN LEADING SEPARATE, AMOUNT-NULL PIC S9(4) COMP-5.
+            COBOLData name = Item(8), amount = Item(8), amountNull = Item(2);
+            var items = new[]
+            {
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLCharacter, name),
+                new SqlSUHostVar(Tipb(TIPBCOBOLDataType.COBOLLeadingSeparateSignDecimal, 7, 2), amount),
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, amountNull),
+            };
+            var cursorName = new SqlString((uint)TIPBCOBOLDataType.COBOLCharacter, "C1");
+            var cursor = new SqlUnitInfo();
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_DECLARE_CURSOR, "SELECT name, amount FROM pelvitia_items ORDER BY id", cursorName: cursorName, cursor: cursor));
+            // A second OPEN of the open cursor is refused.
+            Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_DECLARE_CURSOR, "SELECT name, amount FROM pelvitia_items ORDER BY id", cursorName: cursorName, cursor: cursor));
+            var fetched = new StringBuilder();
+            var into = new[] { Out(1), Out(2, 3) };
+            while (Sql(MULTIBLOCK_FUNC.MC_SQLF_FETCH_CURSOR, null, into, items, cursorName: cursorName, cursor: cursor) == 0 && Code == 0)
+                fetched.Append(Ascii(name).Trim() + " " + Ascii(amount) + " " + BitConverter.ToInt16(amountNull.Block, 0) + "|");
+            Assert.Equal("02000", State);
+            Assert.Equal("APPLE +0000150 0|PEAR +0000225 0|PLUM +0000225 -1|", fetched.ToString());
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_CLOSE_CURSOR, cursorName: cursorName, cursor: cursor));
+            // FETCH from a closed cursor.
+            Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_FETCH_CURSOR, null, into, items, cursorName: cursorName, cursor: cursor));
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
             // A first pass adds up buffer sizes, and a second pass fills the buffers and binds
             // them. Each variable's data is one contiguous block that holds all of its rows,
             // followed by the next variable's block. The indicator buffer has the same shape, with
-            // four bytes per row per variable. A negative ODBC return ends the method with -1
+            // one SQLLEN slot per row per variable. A negative ODBC return ends the method with -1
             // after yerrmsg reports it; a positive return is reported and binding goes on.
             SqlAppDomainInfo sqlappdomaininfo = (SqlAppDomainInfo)zarcb.RCBWPCBA.PCBWODBC;
             SqlThreadInfo sqlthreadinfo = (SqlThreadInfo)zarcb.RCBWODBC;
@@ -148,9 +148,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
                     iftzhostno = zaSqlBlock.zsHostVars[iftzi].SqlHostVarNumber - 1;
 
     /*
-     * インジケータ位置計算のため、全て４バイト単位で転送している。
+     * Indicator slots are SQLLEN, one pointer in size.
      */
-                    iftzindlen += 4;
+                    iftzindlen += IntPtr.Size;
                     // Per-row byte needs are chosen from the low byte of SqlTipb. Binary and
                     // floating fields keep their own length, and decimal forms take the precision
                     // plus four. String forms drop any length prefix and add room for a
@@ -363,7 +363,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
             //ホスト変数を結合する
             zlparamno = 0;
             // Two cursors walk the buffers. ifparmptr moves through every row of one variable
-            // before the next variable, and ifindptr moves four bytes per row in the indicator
+            // before the next variable, and ifindptr moves one SQLLEN (pointer-sized) slot per row in the indicator
             // pass. After each variable, both point at the start of the next variable's block.
             ifparmptr = sqlthreadinfo.tsInHostVar;
             ifindptr = sqlthreadinfo.tsIndicator;
@@ -768,9 +768,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
                                 {
                                     // Varchar rows record their own length in this row's indicator
                                     // slot. ifindptr still marks the variable's first slot, so row
-                                    // j is written at j * 4. Fixed character and national fields
+                                    // j is written at j * IntPtr.Size. Fixed character and national fields
                                     // leave this to the indicator pass.
-                                    Marshal.WriteInt32(ifindptr, iftzj * 4, ifnopackstringlen);
+                                    Marshal.WriteIntPtr(ifindptr, iftzj * IntPtr.Size, (IntPtr)ifnopackstringlen);
                                 }
                                 iftzj++;
                                 // The next element's prefix is read only when another row follows,
@@ -926,10 +926,10 @@ namespace Pelvitia.COBOL.Runtime.SQL
                             }
                             if (ifnopackstringlen == -1 || !iftzvarlen)
                             {
-                                Marshal.WriteInt32(ifindptr, ifnopackstringlen);
+                                Marshal.WriteIntPtr(ifindptr, (IntPtr)ifnopackstringlen);
                             }
                             ilineno += 2;
-                            ifindptr = System.IntPtr.Add(ifindptr, 4);
+                            ifindptr = System.IntPtr.Add(ifindptr, IntPtr.Size);
                             // The saved length is restored after each row, so one null row does
                             // not make the following rows null as well.
                             ifnopackstringlen = ifsavelen;
@@ -939,13 +939,13 @@ namespace Pelvitia.COBOL.Runtime.SQL
                     {
                         // Without an indicator variable, every slot of a fixed-length type gets
                         // the common length, and varchar slots keep their per-row values. ifindptr
-                        // still advances four bytes per row, so the next variable starts on its
+                        // still advances one slot per row, so the next variable starts on its
                         // own block.
-                        for (iftzj = 0; iftzj < iftzpcjtaid; ifindptr = System.IntPtr.Add(ifindptr, 4), iftzj++)
+                        for (iftzj = 0; iftzj < iftzpcjtaid; ifindptr = System.IntPtr.Add(ifindptr, IntPtr.Size), iftzj++)
                         {
                             if (ifnopackstringlen == -1 || !iftzvarlen)
                             {
-                                Marshal.WriteInt32(ifindptr, ifnopackstringlen);
+                                Marshal.WriteIntPtr(ifindptr, (IntPtr)ifnopackstringlen);
                             }
                         }
                     }
@@ -1057,9 +1057,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 iftzhostno = zaSqlBlock.zsHostVars[iftzi].SqlHostVarNumber - 1;
 
     /*
-     * インジケータ位置計算のため、全て４バイト単位で転送している。
+     * Indicator slots are SQLLEN, one pointer in size.
      */
-                iftzindlen += 4;
+                iftzindlen += IntPtr.Size;
 
                 // The per-value sizes match ysetparm's per-row sizes. There is no row multiplier,
                 // because a procedure call binds a single set of values.
@@ -1680,7 +1680,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 // Every parameter gets its slot written with the copied length, or -1 for null.
                 // For an output value the driver reports the returned length or null in this same
                 // slot, and yrsltprm reads it back.
-                System.Runtime.InteropServices.Marshal.WriteInt32(ifindptr, ifnopackstringlen);
+                System.Runtime.InteropServices.Marshal.WriteIntPtr(ifindptr, (IntPtr)ifnopackstringlen);
 
                 final_ret = Win32.SQLBindParameter(zaOdbcHstmt,
                                                    zinparamno,
@@ -1705,7 +1705,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
 
                 // The indicator cursor moves after binding, so each parameter keeps a distinct,
                 // fixed slot in the order yrsltprm expects.
-                ifindptr = System.IntPtr.Add(ifindptr, 4);
+                ifindptr = System.IntPtr.Add(ifindptr, IntPtr.Size);
             }
 
             return 0;
@@ -1935,7 +1935,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                                     // The driver fills this parameter's indicator slot. A value of
                                     // -1 means null: the data is cleared and, for varchar types,
                                     // the length prefix too.
-                                    ifindicate = System.Runtime.InteropServices.Marshal.ReadInt32(ifindptr);
+                                    ifindicate = (int)System.Runtime.InteropServices.Marshal.ReadIntPtr(ifindptr);
                                     if (ifindicate == -1)
                                     {
                                         /*
@@ -2110,7 +2110,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                             // indicator's own type.
                             if (iftzind >= 0)
                             {
-                                ifindicate = Marshal.ReadInt32(ifindptr);
+                                ifindicate = (int)Marshal.ReadIntPtr(ifindptr);
                                 if (ifindicate == -1)
                                 {
                                     swintw = BitConverter.GetBytes((short)(-1));
@@ -2127,7 +2127,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                         }
                         // The indicator cursor advances for every marker, input or not, because
                         // ybindprm gave each host variable one slot.
-                        ifindptr = System.IntPtr.Add(ifindptr, 4);
+                        ifindptr = System.IntPtr.Add(ifindptr, IntPtr.Size);
                         break;
                     }
                 }
