@@ -53,12 +53,12 @@ namespace Pelvitia.COBOL.Tests
         static uint Tipb(TIPBCOBOLDataType type, int digits = 0, int scale = 0) => (uint)type | (uint)digits << 16 | (uint)scale << 24;
 
         int Sql(MULTIBLOCK_FUNC code, string statement = null, SqlHostVar[] hostVars = null, SqlSUHostVar[] items = null,
-            SqlCommonInfo[] connection = null, SqlString cursorName = null, SqlUnitInfo cursor = null)
+            SqlCommonInfo[] connection = null, SqlString cursorName = null, SqlUnitInfo cursor = null, SqlUnitInfo prepared = null)
         {
             SqlStatement text = statement == null ? null
                 : new SqlStatement(new SqlString((uint)TIPBCOBOLDataType.COBOLCharacter, statement), SqlStatement.ZCFORNOT, 1, 0, null);
             return SQLControl.JMP9SQLI(ili, 0, (uint)code, null, text, cursorName, hostVars, items,
-                cursor, null, new SqlUnitInfo(), connection, System, null, new SqlUnitInfo());
+                cursor, prepared, new SqlUnitInfo(), connection, System, null, new SqlUnitInfo());
         }
 
         void Connect(string server = "SERVER1") =>
@@ -207,6 +207,32 @@ namespace Pelvitia.COBOL.Tests
             Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_CLOSE_CURSOR, cursorName: cursorName, cursor: cursor));
             // FETCH from a closed cursor.
             Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_FETCH_CURSOR, null, into, items, cursorName: cursorName, cursor: cursor));
+        }
+            [Fact]
+        public void PrepareThenExecuteWithHostVariables()
+        {
+            Table();
+            COBOLData id = Item(4), name = Item(8);
+            var items = new[]
+            {
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLCharacter, Text("INSERT INTO pelvitia_items (id, name) VALUES (?, ?)", 51)),
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, id),
+                new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLCharacter, name),
+            };
+            var statement = new SqlUnitInfo();
+            // PREPARE S1 FROM :text; EXECUTE S1 USING :id, :name for two rows.
+            Ok(SQLControl.JMP9SQLI(ili, 0, (uint)MULTIBLOCK_FUNC.MC_SQLF_PREPARE, new SqlString(0, "S1"), null, null,
+                new[] { In(1) }, items, null, statement, new SqlUnitInfo(), null, System, null, new SqlUnitInfo()));
+            foreach (var (key, text) in new[] { (7, "FIG"), (8, "KIWI") })
+            {
+                BitConverter.GetBytes(key).CopyTo(id.Block, 0);
+                Encoding.ASCII.GetBytes(text.PadRight(8)).CopyTo(name.Block, 0);
+                Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE_INTO, null, new[] { In(2), In(3) }, items, prepared: statement));
+            }
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+            Assert.Equal("7 FIG|8 KIWI", Psql("SELECT string_agg(id || ' ' || trim(name), '|' ORDER BY id) FROM pelvitia_items"));
+            // EXECUTE of a statement never prepared.
+            Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE_INTO, null, new[] { In(2), In(3) }, items, prepared: new SqlUnitInfo()));
         }
     }
 }

@@ -179,8 +179,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
         }
 
         /// <summary>
-        /// PREPARE: keeps a prepared ODBC statement for the connection in the statement unit, in
-        /// state ZCSTATEMENTPREPARE, replacing one prepared earlier.
+        /// PREPARE: keeps a prepared ODBC statement for the connection in the unit of the cursor
+        /// declared for it (which ydcsropn opens) or else of the statement (which yexecute runs),
+        /// in state ZCSTATEMENTPREPARE, replacing one prepared earlier.
         /// </summary>
         internal static int yprepare(RCB zarcb, ref SqlBlock zaSqlBlock)
         {
@@ -191,7 +192,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
             }
             try
             {
-                SqlUnitInfo unitInfo = zaSqlBlock.zsCursorUnit ?? zaSqlBlock.zsStatementUnit;
+                SqlUnitInfo unitInfo = zaSqlBlock.zsCursorUnit ?? zaSqlBlock.zsPrepareUnit;
                 Hashtable units = (Hashtable)unitInfo.SqlLibraryInfo;
                 if (units == null)
                 {
