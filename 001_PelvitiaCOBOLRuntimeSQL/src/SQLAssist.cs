@@ -363,8 +363,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
             //ホスト変数を結合する
             zlparamno = 0;
             // Two cursors walk the buffers. ifparmptr moves through every row of one variable
-            // before the next variable, and ifindptr moves one SQLLEN (pointer-sized) slot per row in the indicator
-            // pass. After each variable, both point at the start of the next variable's block.
+            // before the next variable, and ifindptr moves one SQLLEN (pointer-sized) slot per row
+            // in the indicator pass. After each variable, both point at the start of the next
+            // variable's block.
             ifparmptr = sqlthreadinfo.tsInHostVar;
             ifindptr = sqlthreadinfo.tsIndicator;
             for (iftzi = 0; iftzi < zaSqlBlock.zsHostVars.Length; iftzi++)
@@ -768,8 +769,8 @@ namespace Pelvitia.COBOL.Runtime.SQL
                                 {
                                     // Varchar rows record their own length in this row's indicator
                                     // slot. ifindptr still marks the variable's first slot, so row
-                                    // j is written at j * IntPtr.Size. Fixed character and national fields
-                                    // leave this to the indicator pass.
+                                    // j is written at j * IntPtr.Size. Fixed character and national
+                                    // fields leave this to the indicator pass.
                                     Marshal.WriteIntPtr(ifindptr, iftzj * IntPtr.Size, (IntPtr)ifnopackstringlen);
                                 }
                                 iftzj++;

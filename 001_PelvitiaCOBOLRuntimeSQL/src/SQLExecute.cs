@@ -321,7 +321,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 {
                     return -1;
                 }
-                string call = "{call " + name + "(" + string.Join(",", new string[parameters.Count]).Replace(",", "?,") + (parameters.Count > 0 ? "?" : "") + ")}";
+                string call = "{call " + name + "(" + string.Join(",", System.Linq.Enumerable.Repeat("?", parameters.Count)) + ")}";
                 ((SqlThreadInfo)zarcb.RCBWODBC).tsSqlString = call;
                 if (zaSqlBlock.zsHostVars != null && SQLAssist.ybindprm(zarcb, ref zaSqlBlock, sqlCnn.atsOdbcHdbc, hstmt, parameters) != 0)
                 {

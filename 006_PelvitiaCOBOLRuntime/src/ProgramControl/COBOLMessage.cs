@@ -32,15 +32,15 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 		/// is left out of the message.
 		/// </summary>
 		internal const uint NoProgramName = 0x80000000u;
-		/// <summary>
-		/// Values stored in PCB.PCBWERRI to name the console or file target; 0 means
-		/// InitCOBOLMessage chose neither, as when only the event log is used.
-		/// </summary>
 		/// <summary>Message numbers of the embedded SQL run-time errors.</summary>
 		internal const int RTS0370_S_POOLS_MEMORY_ERROR = 370;
 		internal const int RTS0371_S_ENVIRONMENTVALUE_ERROR = 371;
 		internal const int RTS0374_S_LINKAGE_PARAMETER_ERROR = 374;
 
+		/// <summary>
+		/// Values stored in PCB.PCBWERRI to name the console or file target; 0 means
+		/// InitCOBOLMessage chose neither, as when only the event log is used.
+		/// </summary>
 		internal const int ToMsgBox   = 1;
 		internal const int ToSysErr   = 2;
 		internal const int ToFile     = 3;

@@ -39,15 +39,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 
 		internal static int yopnsys(PCB zapcba, ACBX zaacbxa)
 		{
-			GCHandle zapin = GCHandle.Alloc(((VWA)zapcba.PCBWVIOS).vw6fmmsg, GCHandleType.Pinned);
-			try
-			{
-				return (yopnreq(zapcba, zaacbxa));
-			}
-			finally
-			{
-				zapin.Free();
-			}
+			return (ypinmsg(zapcba, () => yopnreq(zapcba, zaacbxa)));
 		}
 
 		private static int yopnreq(PCB zapcba, ACBX zaacbxa)
@@ -108,11 +100,22 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 		/// </summary>
 		private static int ysendone(PCB zapcba, ACBX zaacbxa, uint zafunc)
 		{
-			GCHandle zapin = GCHandle.Alloc(((VWA)zapcba.PCBWVIOS).vw6fmmsg, GCHandleType.Pinned);
-			try
+			return (ypinmsg(zapcba, () =>
 			{
 				ybldreq(zapcba, zaacbxa, zafunc);
 				return (ysendreq(zapcba, null));
+			}));
+		}
+
+		/// <summary>
+		/// Runs one request, from building it to scanning its response, with vw6fmmsg pinned.
+		/// </summary>
+		private static int ypinmsg(PCB zapcba, Func<int> zarequest)
+		{
+			GCHandle zapin = GCHandle.Alloc(((VWA)zapcba.PCBWVIOS).vw6fmmsg, GCHandleType.Pinned);
+			try
+			{
+				return (zarequest());
 			}
 			finally
 			{
@@ -186,15 +189,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 		/// </summary>
 		private static int yiosys(PCB zapcba, RPLX zarplxa, uint zafunc)
 		{
-			GCHandle zapin = GCHandle.Alloc(((VWA)zapcba.PCBWVIOS).vw6fmmsg, GCHandleType.Pinned);
-			try
-			{
-				return (yioreq(zapcba, zarplxa, zafunc));
-			}
-			finally
-			{
-				zapin.Free();
-			}
+			return (ypinmsg(zapcba, () => yioreq(zapcba, zarplxa, zafunc)));
 		}
 
 		private static int yioreq(PCB zapcba, RPLX zarplxa, uint zafunc)
@@ -206,7 +201,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			{
 				MiddleFrame.BldNumParm(MiddleFrame.FM_REC_NUMBER, zarplxa.rxrarg);
 			}
-			if (zaacbxa.axrsklst != null && (zarplxa.rxroptcd & 0x08000000) != 0 || zafunc == MiddleFrame.FM_POS_RANDOM)
+			if ((zarplxa.rxroptcd & 0x08000000) != 0 || zafunc == MiddleFrame.FM_POS_RANDOM)
 			{
 				byte[] zakey = ygetkey(zaacbxa, zarplxa);
 				if (zakey != null)
