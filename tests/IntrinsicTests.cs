@@ -52,6 +52,19 @@ namespace Pelvitia.COBOL.Tests
         }
 
         [Fact]
+        public void LogarithmOfZeroIsRejected()
+        {
+            ILI ili = ProgramControlTests.EnterProgram();
+            COBOLData result = Item(BitConverter.GetBytes(7.0));
+            LOG.JMP8DLOG(ili, Item(BitConverter.GetBytes(0.0)), result);
+            Assert.Equal(0.0, Double(result));
+            result = Item(BitConverter.GetBytes(7.0));
+            double x = 0;
+            LOG10.JMP8DL10(ili, ref x, result);
+            Assert.Equal(0.0, Double(result));
+        }
+
+        [Fact]
         public void AnnuityFixedAndFloating()
         {
             ILI ili = ProgramControlTests.EnterProgram();
@@ -208,6 +221,20 @@ namespace Pelvitia.COBOL.Tests
             dest = ProgramControlTests.Text("KEEP");
             Reverse.JMP8REVS(ili, text, 0, dest);
             Assert.Equal("KEEP", Ascii(dest));
+        }
+
+        [Fact]
+        public void CaseFunctionsPassOtherCharactersThrough()
+        {
+            ILI ili = ProgramControlTests.EnterProgram();
+            COBOLData text = Item(Encoding.UTF8.GetBytes("café"));
+            COBOLData dest = Item(text.Length);
+            UpperCase.JMP8UCAS(ili, text, text.Length, dest);
+            Assert.Equal("CAFé", Encoding.UTF8.GetString(dest.Block));
+            text = Item(Encoding.UTF8.GetBytes("ÀBC"));
+            dest = Item(text.Length);
+            LowerCase.JMP8LCAS(ili, text, text.Length, dest);
+            Assert.Equal("Àbc", Encoding.UTF8.GetString(dest.Block));
         }
 
         [Fact]

@@ -31,10 +31,9 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 
             zzzz = Math.Log(zaindat);
 
-            // Only negative input reaches message 903 and 0.0, because Math.Log gives NaN there.
-            // Zero gives -Infinity, which passes this test and is stored. +Infinity and NaN inputs
-            // fail the <= 0 test and are stored as computed.
-            if (Double.IsNaN(zzzz) || Double.IsPositiveInfinity(zzzz))
+            // Zero (-Infinity) and negative input (NaN) get message 903 and 0.0. +Infinity and NaN
+            // inputs fail the <= 0 test and are stored as computed.
+            if (Double.IsNaN(zzzz) || Double.IsInfinity(zzzz))
             {
                 if (zaindat <= 0)
                 {

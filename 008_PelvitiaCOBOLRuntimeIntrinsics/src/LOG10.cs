@@ -31,10 +31,9 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 
             zzzz = Math.Log10(zaindat);
 
-            // Negative input makes Math.Log10 return NaN and so gets message 903 and 0.0, as -10
-            // does. Zero yields -Infinity, which is stored without a message. +Infinity and NaN
-            // inputs fail the <= 0 test and keep their results.
-            if (Double.IsNaN(zzzz) || Double.IsPositiveInfinity(zzzz))
+            // Zero (-Infinity) and negative input (NaN) get message 903 and 0.0. +Infinity and NaN
+            // inputs fail the <= 0 test and are stored as computed.
+            if (Double.IsNaN(zzzz) || Double.IsInfinity(zzzz))
             {
                 if (zaindat <= 0)
                 {

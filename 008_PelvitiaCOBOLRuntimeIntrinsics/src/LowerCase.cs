@@ -24,7 +24,7 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
             // The explicit case list limits the change to ASCII, so accented and other non-ASCII
             // capitals are left as they are, and the result does not depend on the current
             // culture.
-            for (int i = 0; i < zaarg1len; ++i)
+            for (int i = 0; i < zalocbuf.Length; ++i)
             {
                 switch (zalocbuf[i])
                 {
