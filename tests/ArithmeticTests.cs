@@ -104,6 +104,15 @@ namespace Pelvitia.COBOL.Tests
         }
 
         [Fact]
+        public void RoundIntoUnsignedZonedCarriesPastEveryDigit()
+        {
+            // 99.96 rounded into an unsigned PIC 99V9 display item: the carry leaves 000.
+            var zoned = new byte[3];
+            TruncationRounder.Truncate(zoned, 0, 3, 3, 1, Ascii("9996"), 0, 4, 4, 1, 5, 0, -1, 1);
+            Assert.Equal("000", Ascii(zoned));
+        }
+
+        [Fact]
         public void MoveBetweenNumericKinds()
         {
             var packed = new byte[2];
@@ -158,11 +167,18 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal(0, WideIntComparer.CompareWide(7, 0, 7, 0));
         }
 
-        static ComparisonInfo Key(byte order, byte sign, byte keyKind, byte valueKind, uint displace, short length, byte[] value)
+        [Fact]
+        public void NationalComparedWithAllLiteral()
+        {
+            // N"éé" against ALL N"A": the low byte 0xE9 is above 0x41, so the item is greater.
+            Assert.Equal(1, CobolComparer.CMPA(Encoding.Unicode.GetBytes("éé"), 0, 4, Encoding.Unicode.GetBytes("A"), 0, 2, 1));
+        }
+
+        static ComparisonInfo Key(byte order, byte sign, byte keyKind, byte valueKind, uint displace, short length, byte[] value, short decimals = 0)
         {
             var info = new ComparisonInfo();
             info.SetInitdata(BitConverter.ToUInt32(new[] { order, sign, keyKind, valueKind }, 0), displace,
-                length << 16, new COBOLData(value, 0, value.Length));
+                length << 16 | decimals, new COBOLData(value, 0, value.Length));
             return info;
         }
 
@@ -182,6 +198,22 @@ namespace Pelvitia.COBOL.Tests
             // The same table searched on its alphanumeric name.
             Assert.Equal(0, SearchAll.JMP2SALL(ili, data, 5, 5, 1, out index, new[] { Key(0x80, 0, 129, 129, 2, 3, Ascii("DDD")) }));
             Assert.Equal(15, index);
+        }
+
+        [Fact]
+        public void SearchAllWithFloatingSearchValue()
+        {
+            var ili = ProgramControlTests.EnterProgram();
+            // Five entries of a PIC 9(3)V99 COMP-3 key, ascending, searched with COMP-2 values.
+            byte[] table = Hex("00100C" + "00250C" + "01000C" + "12345C" + "50000C");
+            var data = new COBOLData(table, 0, table.Length);
+            int index;
+            foreach (var entry in new[] { Tuple.Create(1.0, 0), Tuple.Create(10.0, 6), Tuple.Create(500.0, 12) })
+            {
+                Assert.Equal(0, SearchAll.JMP2SALL(ili, data, 3, 5, 1, out index, new[] { Key(0x80, 8, 8, 17, 0, 3, BitConverter.GetBytes(entry.Item1), 2) }));
+                Assert.Equal(entry.Item2, index);
+            }
+            Assert.Equal(-1, SearchAll.JMP2SALL(ili, data, 3, 5, 1, out index, new[] { Key(0x80, 8, 8, 17, 0, 3, BitConverter.GetBytes(3.0), 2) }));
         }
 
         [Fact]

@@ -107,9 +107,9 @@ public partial class SearchAll
      zsssikyn = new ZSSRSTCK[zalkeynm];
      zvlist = new ZVLIST[zalkeynm];
      zalbinarea = new BinaryCompArea();
-     zalbindata = default(COBOLData);
-     zalpackdata = default(COBOLData);
-     zalextdata = default(COBOLData);
+     zalbindata = new COBOLData();
+     zalpackdata = new COBOLData();
+     zalextdata = new COBOLData();
      // Work areas reused on every probe. zalkey1 and zalcomp hold the table key and comparison
      // value for text compares, with room for 256 bytes each. zalpoev1 and zalpoev2 hold a raw key
      // while its sign is rearranged. zalsavepd and zalsavepd2 are 10-byte right-aligned packed

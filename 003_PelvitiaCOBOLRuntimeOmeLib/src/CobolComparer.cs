@@ -633,7 +633,7 @@ namespace Pelvitia.COBOL.Runtime.OmeLib {
 
                         j21z -= 1;
                         j31z -= 1;
-                        j = (sbyte)(OPD2[j21z] - OPD3[j31z]);
+                        j = OPD2[j21z] - OPD3[j31z];
 
                         if (j3 == OPD3_L) {
                             j31z = OPD3_OFS;

@@ -285,7 +285,7 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 						--S_IX;
 					}
 					// The carry passed every digit, so the sign position is rewritten with 43 for
-					// OPD1_ESGN 2 or 3 and 64 for 4 or 5.
+					// OPD1_ESGN 2 or 3, 64 for 4 or 5 and 48 for 1.
 					if (PREV_BFC_CMP==0){
 						switch (OPD1_ESGN) {
 						case 2:
@@ -295,6 +295,9 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 						case 4:
 						case 5:
 							PRE_C = 64;
+							break;
+						case 1:
+							PRE_C = 48;
 							break;
 						}
 						OPD1[R_OFS] = unchecked((byte)PRE_C);

@@ -804,7 +804,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
             int ypexevad;
             int axrlrecl;
             int yrdtrlen;
-            COBOLData rdioarea = default(COBOLData);
+            COBOLData rdioarea = new COBOLData();
             RPLX yrdrplex;
             if ((fm1fwa.fwasttus & 0x20) != 0) {
                 FileCommon.IOerror(zaili.ILIRCBA, this, "S-READ AFTER AT END");
@@ -869,8 +869,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
                 // as 0x7F18. Its remainder is skipped so that the trailer is read from the right
                 // place.
                 if (axrlrecl > fm1fwa.fwaacbx[0].axrlrecl) {
-                    rdioarea = fm1record;
-                    ypexevad = yrdbuff(zaili, rdioarea, fm1fwa.fwaacbx[0].axrlrecl);
+                    ypexevad = yrdbuff(zaili, fm1record, fm1fwa.fwaacbx[0].axrlrecl);
                     if (ypexevad < 0) {
                         return LCFALSE;
                     }
@@ -895,8 +894,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
                     // The record fits, so exactly its length must be delivered; a short count
                     // means the file ended inside the record. A header of 0 gives an empty record
                     // followed straight by its trailer.
-                    rdioarea = fm1record;
-                    ypexevad = yrdbuff(zaili, rdioarea, axrlrecl);
+                    ypexevad = yrdbuff(zaili, fm1record, axrlrecl);
                     if (ypexevad < 0) {
                         return LCFALSE;
                     }
@@ -1171,7 +1169,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
         /// </summary>
         int ywrotsqh(ILI zaili) 
         {
-            COBOLData wrtitemd = default(COBOLData);
+            COBOLData wrtitemd = new COBOLData();
             int yhdelgth;
             int owretcd;
             if ((fm1fwa.fwasttus & 0x40) != 0) {
@@ -1207,8 +1205,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
                     if (yhdelgth < 0) {
                         return LCFALSE;
                     }
-                    wrtitemd = fm1record;
-                    yhdelgth = ywrbuff(zaili, wrtitemd, fm1crecl);
+                    yhdelgth = ywrbuff(zaili, fm1record, fm1crecl);
                     if (yhdelgth < 0) {
                         return LCFALSE;
                     }
