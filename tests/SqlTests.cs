@@ -53,12 +53,13 @@ namespace Pelvitia.COBOL.Tests
         static uint Tipb(TIPBCOBOLDataType type, int digits = 0, int scale = 0) => (uint)type | (uint)digits << 16 | (uint)scale << 24;
 
         int Sql(MULTIBLOCK_FUNC code, string statement = null, SqlHostVar[] hostVars = null, SqlSUHostVar[] items = null,
-            SqlCommonInfo[] connection = null, SqlString cursorName = null, SqlUnitInfo cursor = null, SqlUnitInfo prepared = null)
+            SqlCommonInfo[] connection = null, SqlString cursorName = null, SqlUnitInfo cursor = null, SqlUnitInfo prepared = null,
+            SqlString procedure = null)
         {
             SqlStatement text = statement == null ? null
                 : new SqlStatement(new SqlString((uint)TIPBCOBOLDataType.COBOLCharacter, statement), SqlStatement.ZCFORNOT, 1, 0, null);
             return SQLControl.JMP9SQLI(ili, 0, (uint)code, null, text, cursorName, hostVars, items,
-                cursor, prepared, new SqlUnitInfo(), connection, System, null, new SqlUnitInfo());
+                cursor, prepared, new SqlUnitInfo(), connection, System, procedure, new SqlUnitInfo());
         }
 
         void Connect(string server = "SERVER1") =>
@@ -116,7 +117,8 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal("IM002", State);
             Assert.True(Code < 0);
         }
-            static SqlHostVar In(uint number) => new SqlHostVar(SqlHostVar.ZCINVRF, number, 0, 0);
+
+        static SqlHostVar In(uint number) => new SqlHostVar(SqlHostVar.ZCINVRF, number, 0, 0);
 
         static SqlHostVar Out(uint number, uint indicator = 0) => new SqlHostVar(SqlHostVar.ZCOUTVRF, number, indicator, 0);
 
@@ -179,7 +181,61 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal(100, Code);
             Disconnect();
         }
-            [Fact]
+
+        [Fact]
+        public void SearchedUpdateAndDeleteOfNoRowGiveSqlcode100()
+        {
+            Table();
+            Immediate("INSERT INTO pelvitia_items VALUES (1, 'APPLE', 1.50)");
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+            COBOLData id = Item(4);
+            var items = new[] { new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, id) };
+            BitConverter.GetBytes(9).CopyTo(id.Block, 0);
+            foreach (string statement in new[] { "UPDATE pelvitia_items SET name = 'NONE' WHERE id = ?", "DELETE FROM pelvitia_items WHERE id = ?" })
+            {
+                Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE, statement, new[] { In(1) }, items));
+                Assert.Equal("02000", State);
+                Assert.Equal(100, Code);
+            }
+            BitConverter.GetBytes(1).CopyTo(id.Block, 0);
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE, "DELETE FROM pelvitia_items WHERE id = ?", new[] { In(1) }, items));
+            Assert.Equal(0, Code);
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+            Assert.Equal("0", Psql("SELECT count(*) FROM pelvitia_items"));
+        }
+
+        [Fact]
+        public void SuccessWithInformationIsNotNegative()
+        {
+            Connect();
+            Assert.Equal(0, Immediate("DROP TABLE IF EXISTS pelvitia_never_made"));
+            Assert.Equal("00000", State);
+            Assert.True(Code >= 0, Code + " " + Ascii(sqlMsg));
+        }
+
+        [Fact]
+        public void CallProcedure()
+        {
+            Connect();
+            Immediate("CREATE OR REPLACE FUNCTION pelvitia_twice(n INTEGER, OUT m INTEGER) AS 'SELECT n * 2' LANGUAGE SQL");
+            Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
+            // CALL pelvitia_twice(:N, :M), both PIC S9(9) COMP-5.
+            COBOLData n = Item(4), m = Item(4);
+            var items = new[] { new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, n), new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, m) };
+            BitConverter.GetBytes(21).CopyTo(n.Block, 0);
+            Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_CALL, null, new[] { In(1), Out(2) }, items, procedure: new SqlString(0, "pelvitia_twice")));
+            Assert.Equal(42, BitConverter.ToInt32(m.Block, 0));
+            // A name that does not exist, the name in upper case (not found in the catalog) and one
+            // host variable too many end in an SQLSTATE.
+            foreach (var (name, hostVars) in new[] { ("pelvitia_nothing", new[] { In(1), Out(2) }), ("PELVITIA_TWICE", new[] { In(1), Out(2) }), ("pelvitia_twice", new[] { In(1), Out(2), In(1) }) })
+            {
+                Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_CALL, null, hostVars, items, procedure: new SqlString(0, name)));
+                Assert.Equal("42883", State);
+                Assert.True(Code < 0);
+            }
+        }
+
+        [Fact]
         public void CursorDeclareOpenFetchClose()
         {
             Table();
@@ -208,7 +264,8 @@ namespace Pelvitia.COBOL.Tests
             // FETCH from a closed cursor.
             Assert.Equal(-1, Sql(MULTIBLOCK_FUNC.MC_SQLF_FETCH_CURSOR, null, into, items, cursorName: cursorName, cursor: cursor));
         }
-            [Fact]
+
+        [Fact]
         public void PrepareThenExecuteWithHostVariables()
         {
             Table();

@@ -790,7 +790,7 @@ ushort foption, UInt32 vparam);
         public static unsafe extern short SQLNumResultCols(IntPtr hstmt, short* pccol);
 
         [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        public static unsafe extern short SQLRowCount(IntPtr hstmt, int* pcrow);
+        public static unsafe extern short SQLRowCount(IntPtr hstmt, IntPtr* pcrow);
 
         /// <summary>
         /// crow sets how many parameter sets one execution sends. pirow may be IntPtr.Zero when the

@@ -278,8 +278,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
         }
 
         /// <summary>
-        /// CALL procedure: the parameter kinds come from SQLProcedureColumnsW, ybindprm binds the
-        /// host variables by them, and yrsltprm returns the OUT parameters.
+        /// CALL procedure: the call has one marker per host variable, the parameter kinds come from
+        /// SQLProcedureColumnsW, ybindprm binds the host variables by them (input-output beyond
+        /// them), and yrsltprm returns the OUT parameters.
         /// </summary>
         internal static unsafe int ycallpro(RCB zarcb, ref SqlBlock zaSqlBlock)
         {
@@ -321,7 +322,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 {
                     return -1;
                 }
-                string call = "{call " + name + "(" + string.Join(",", System.Linq.Enumerable.Repeat("?", parameters.Count)) + ")}";
+                string call = "{call " + name + "(" + string.Join(",", System.Linq.Enumerable.Repeat("?", zaSqlBlock.zsHostVars == null ? 0 : zaSqlBlock.zsHostVars.Length)) + ")}";
                 ((SqlThreadInfo)zarcb.RCBWODBC).tsSqlString = call;
                 if (zaSqlBlock.zsHostVars != null && SQLAssist.ybindprm(zarcb, ref zaSqlBlock, sqlCnn.atsOdbcHdbc, hstmt, parameters) != 0)
                 {
@@ -494,9 +495,9 @@ namespace Pelvitia.COBOL.Runtime.SQL
 
         /// <summary>
         /// Builds the statement text with ychgsql, binds the input host variables and executes
-        /// it. A statement that touches no row reports SQLCODE 100.
+        /// it. A searched UPDATE or DELETE that touches no row reports SQLCODE 100.
         /// </summary>
-        private static int yexecdir(RCB zarcb, ref SqlBlock zaSqlBlock, SqlCnn zaSqlCnn, IntPtr zaHstmt)
+        private static unsafe int yexecdir(RCB zarcb, ref SqlBlock zaSqlBlock, SqlCnn zaSqlCnn, IntPtr zaHstmt)
         {
             SQLAssist.ychgsql(zarcb, ref zaSqlBlock);
             string sql = ((SqlThreadInfo)zarcb.RCBWODBC).tsSqlString;
@@ -513,6 +514,12 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 {
                     return -1;
                 }
+            }
+            string verb = sql.TrimStart().Split(' ', '\t', '\r', '\n')[0].ToUpperInvariant();
+            IntPtr rows;
+            if ((verb == "UPDATE" || verb == "DELETE") && Win32.SQLRowCount(zaHstmt, &rows) == 0 && rows == IntPtr.Zero)
+            {
+                SQLAssist.yerrmsg(zarcb, ref zaSqlBlock, SqlConst.ZC_SQL_NO_DATA, 0);
             }
             return 0;
         }
@@ -707,6 +714,10 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 if (zaodbcrtn < 0 && code >= 0)
                 {
                     code = code == 0 ? -1 : -code;
+                }
+                else if (zaodbcrtn > 0 && code < 0)
+                {
+                    code = -code;
                 }
             }
             if (zaSqlBlock.zsSystem == null)
