@@ -1,3 +1,4 @@
+using System;
 using System.CodeDom;
 using System.Linq;
 using System.CodeDom.Compiler;
@@ -75,6 +76,55 @@ namespace Pelvitia.COBOL.Tests
             Assert.Contains("AS \"RESET\".", text);
             Assert.DoesNotContain("REPOSITORY", text);
             Assert.Contains("END CLASS GREETER.", text);
+        }
+
+        static CodeNamespace Namespace(params CodeTypeDeclaration[] types)
+        {
+            var ns = new CodeNamespace("DEMO");
+            ns.Types.AddRange(types);
+            return ns;
+        }
+
+        [Fact]
+        public void GeneratorErrorsGiveTheirMessages()
+        {
+            var events = new CodeTypeDeclaration("EV");
+            events.Members.Add(new CodeMemberEvent { Name = "CHANGED", Type = new CodeTypeReference(typeof(EventHandler)) });
+            var calc = new CodeTypeDeclaration("CALC");
+            var square = new CodeMemberMethod { Name = "SQUARE", ReturnType = new CodeTypeReference(typeof(decimal)) };
+            square.Parameters.Add(new CodeParameterDeclarationExpression(typeof(decimal), "X"));
+            var x = new CodeArgumentReferenceExpression("X");
+            square.Statements.Add(new CodeMethodReturnStatement(new CodeBinaryOperatorExpression(x, CodeBinaryOperatorType.Multiply, x)));
+            calc.Members.Add(square);
+            var cases = new[]
+            {
+                (Namespace(events), "DEMO.EV.CHANGED: Events are not supported."),
+                (Namespace(calc), "The binary operator 'Multiply' cannot be applied"),
+                (Namespace(new CodeTypeDeclaration("TWICE"), new CodeTypeDeclaration("TWICE")), "The type name 'DEMO.TWICE' is defined more than once."),
+            };
+            foreach (var (ns, message) in cases)
+            {
+                var ex = Assert.ThrowsAny<Exception>(() => new COBOLCodeProvider().GenerateCodeFromNamespace(ns, new StringWriter(), new CodeGeneratorOptions()));
+                Assert.Contains(message, ex.Message);
+            }
+        }
+
+        [Fact]
+        public void NamespaceAndTypeGenerationResolveTheClassItself()
+        {
+            var type = new CodeTypeDeclaration("ACCOUNT");
+            type.Members.Add(new CodeMemberField(typeof(int), "TOTAL"));
+            var reset = new CodeMemberMethod { Name = "RESET", Attributes = MemberAttributes.Public };
+            reset.Statements.Add(new CodeAssignStatement(new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "TOTAL"), new CodePrimitiveExpression(0)));
+            type.Members.Add(reset);
+            var provider = new COBOLCodeProvider();
+            var text = new StringWriter();
+            provider.GenerateCodeFromNamespace(Namespace(type), text, new CodeGeneratorOptions());
+            Assert.Contains("CLASS-ID. ACCOUNT AS \"DEMO.ACCOUNT\".", text.ToString());
+            Assert.Contains("TO PROP-TOTAL OF SELF", text.ToString());
+            text = new StringWriter();
+            provider.GenerateCodeFromType(type, text, new CodeGeneratorOptions());
+            Assert.Contains("TO PROP-TOTAL OF SELF", text.ToString());
         }
 
         [Fact]

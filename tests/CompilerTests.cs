@@ -55,9 +55,29 @@ namespace Pelvitia.COBOL.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cob");
             File.WriteAllText(file, "       IDENTIFICATION DIVISION.\n       CLASS-ID. HELLO INHERITS.\n       END CLASS HELLO.\n");
-            CompilerResults results = new COBOLCodeProvider().CompileAssemblyFromFile(Options(), file);
+            CompilerParameters options = Options();
+            options.GenerateInMemory = true;
+            CompilerResults results = new COBOLCodeProvider().CompileAssemblyFromFile(options, file);
             Assert.Equal(1, results.NativeCompilerReturnValue);
             Assert.Contains(results.Output.Cast<string>(), line => line.StartsWith(file + "(2) : "));
+            CompilerError error = Assert.Single(results.Errors.Cast<CompilerError>());
+            Assert.Equal(file, error.FileName);
+            Assert.Equal(2, error.Line);
+            Assert.Equal("The syntax is not valid here.", error.ErrorText);
+        }
+
+        [Fact]
+        public void ClassWithFieldOfItsOwnTypeCompilesFromDom()
+        {
+            var node = new CodeTypeDeclaration("NODE");
+            node.Members.Add(new CodeMemberField("DEMO.NODE", "NEXT_NODE"));
+            var ns = new CodeNamespace("DEMO");
+            ns.Types.Add(node);
+            var unit = new CodeCompileUnit();
+            unit.Namespaces.Add(ns);
+            CompilerResults results = new COBOLCodeProvider().CompileAssemblyFromDom(Options(), unit);
+            Assert.Empty(results.Errors);
+            Assert.NotNull(Assembly.LoadFrom(results.PathToAssembly).GetType("DEMO.NODE"));
         }
 
         [Fact]

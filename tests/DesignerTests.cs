@@ -79,6 +79,48 @@ namespace Pelvitia.COBOL.Tests
             generator.ValidateIdentifier("BUTTON-1");
         }
 
+        [Fact]
+        public void DesignerExampleReadsTheFormTheDesignerWrote()
+        {
+            // InitializeComponent as the Windows Forms designer writes it: a Button with its
+            // properties set.
+            var form = new CodeTypeDeclaration("FORM2");
+            form.BaseTypes.Add(typeof(Form));
+            form.Members.Add(new CodeMemberField(typeof(Button), "button1"));
+            var init = new CodeMemberMethod { Name = "InitializeComponent" };
+            var button = new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "button1");
+            init.Statements.Add(new CodeAssignStatement(button, new CodeObjectCreateExpression(typeof(Button))));
+            init.Statements.Add(new CodeAssignStatement(new CodePropertyReferenceExpression(button, "Text"), new CodePrimitiveExpression("OK")));
+            form.Members.Add(init);
+            var ns = new CodeNamespace();
+            ns.Types.Add(form);
+            var unit = new CodeCompileUnit();
+            unit.Namespaces.Add(ns);
+            var host = new Pelvitia.COBOL.DesignerExample.DesignerHost();
+            string file = Path.Combine(Path.GetTempPath(), "Form2.cob");
+            File.WriteAllText(file, Generate(new VsCOBOLCodeProvider { ServiceProvider = host, Hierarchy = host }, unit));
+
+            TextWriter console = Console.Out, errors = Console.Error;
+            var output = new StringWriter();
+            var error = new StringWriter();
+            try
+            {
+                Console.SetOut(output);
+                Console.SetError(error);
+                Assert.Equal(0, Pelvitia.COBOL.DesignerExample.Program.Main(new[] { file }));
+                File.WriteAllText(file, "       IDENTIFICATION DIVISION.\n       CLASS-ID. FORM2 INHERITS.\n       END CLASS FORM2.\n");
+                Assert.Equal(1, Pelvitia.COBOL.DesignerExample.Program.Main(new[] { file }));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Console.SetError(errors);
+            }
+            Assert.Contains("form FORM2: InitializeComponent found", output.ToString());
+            Assert.Contains("INVOKE CLASS-BUTTON \"NEW\"", output.ToString());
+            Assert.Equal("(2) : The syntax is not valid here.", error.ToString().Trim());
+        }
+
         class DesignerReader : StringReader, IServiceProvider
         {
             readonly IServiceProvider services;

@@ -2,8 +2,9 @@
  * Stand-in for the COBOL compiler cobolc.exe, a host program that COBOLCodeCompiler runs with a
  * response file (@file). It reads the switches that COBOLCodeCompiler writes, checks that each
  * source exists and passes the project's own COBOLCodeParser, reports each error as
- * "file(line) : error : text" on standard output and exits with 1; on success it writes an
- * assembly at the /out: path, named after it, that declares the classes of the sources.
+ * "file(line) : text" on standard output (line 0 where the error has none) and exits with 1;
+ * on success it writes an assembly at the /out: path, named after it, that declares the classes
+ * of the sources.
  */
 using System;
 using System.CodeDom;
@@ -31,7 +32,7 @@ namespace Pelvitia.COBOL.Stubs
             }
             if (output == null || sources.Count == 0)
             {
-                Console.WriteLine("cobolc : error : no /out: or no source file");
+                Console.WriteLine("cobolc(0) : no /out: or no source file");
                 return 1;
             }
 
@@ -41,7 +42,7 @@ namespace Pelvitia.COBOL.Stubs
             {
                 if (!File.Exists(source))
                 {
-                    Console.WriteLine("{0} : error : source file not found", source);
+                    Console.WriteLine("{0}(0) : source file not found", source);
                     errors++;
                     continue;
                 }
@@ -52,8 +53,9 @@ namespace Pelvitia.COBOL.Stubs
                 }
                 catch (Exception ex)
                 {
-                    // The parser's message starts with "(line) : ".
-                    Console.WriteLine("{0}{1}", source, ex.Message.StartsWith("(") ? ex.Message : " : error : " + ex.Message);
+                    // The parser's message starts with "(line) : ", after a blank.
+                    string message = ex.Message.TrimStart();
+                    Console.WriteLine("{0}{1}", source, message.StartsWith("(") ? message : "(0) : " + message);
                     errors++;
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using System.Security;
 using System.Security.Permissions;
@@ -463,7 +464,15 @@ namespace Pelvitia.COBOL.CodeDom
 		//  <returns>Line to be added to the output, or null</returns>
 		protected virtual string ProcessErrorLineImpl(CompilerResults result,
 				string errorLine, Encoding encoding)
-			=> errorLine;
+		{
+			// An error line reads "file(line) : text".
+			Match match = Regex.Match(errorLine, @"^(.*)\((\d+)\) : (.*)$");
+			if (match.Success) {
+				result.Errors.Add(new CompilerError(match.Groups[1].Value,
+						int.Parse(match.Groups[2].Value), 0, string.Empty, match.Groups[3].Value));
+			}
+			return errorLine;
+		}
 
 	/*** Encoding ***/
 

@@ -109,7 +109,10 @@ namespace Pelvitia.COBOL.CodeDom
 			if (w == null)
 				throw new ArgumentNullException("w");
 
-			CreateContextImpl(e, w, o).CreateNamespaceGenerator(null, e).ParseAndGenerate();
+			GeneratingContext context = CreateContextImpl(e, w, o);
+			foreach (CodeTypeDeclaration type in e.Types)
+				context.RegisterTypeDefinition(string.IsNullOrEmpty(e.Name) ? type.Name : e.Name + "." + type.Name, type);
+			context.CreateNamespaceGenerator(null, e).ParseAndGenerate();
 		}
 
 		public virtual void GenerateCodeFromType(CodeTypeDeclaration e, 
@@ -121,7 +124,9 @@ namespace Pelvitia.COBOL.CodeDom
 			if (w == null)
 				throw new ArgumentNullException("w");
 
-			CreateContextImpl(e, w, o).CreateTypeGenerator(null, e).ParseAndGenerate();
+			GeneratingContext context = CreateContextImpl(e, w, o);
+			context.RegisterTypeDefinition(e.Name, e);
+			context.CreateTypeGenerator(null, e).ParseAndGenerate();
 		}
 
 		public virtual void GenerateCodeFromStatement(CodeStatement e, 

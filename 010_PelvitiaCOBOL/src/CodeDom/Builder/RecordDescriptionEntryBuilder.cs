@@ -539,10 +539,14 @@ namespace Pelvitia.COBOL.CodeDom.Builder
                     if ( this.auxString == null )
                         throw new CodeDomInternalException();
 
-                    // The class name is resolved through the builder hierarchy; if no builder is
-                    // known for it, a user-facing undefined-class error is raised.
+                    // The class name is resolved through the builder hierarchy; the name of an
+                    // enclosing class needs no REPOSITORY entry. Otherwise a user-facing
+                    // undefined-class error is raised.
                     TypeReferenceBuilder builder = this.GetTypeReference(
                                                             auxString );
+                    for ( CodeBuilder outer = this.Parent; builder == null && outer != null; outer = outer.Parent )
+                        if ( outer is TypeDeclarationBuilder && ( (TypeDeclarationBuilder) outer ).InternalName == auxString )
+                            return new CodeTypeReference( ( (TypeDeclarationBuilder) outer ).ExternalName );
                     if (builder == null)
                         throw CodeDomBuilderException.CreateException(
                                         this.FirstCodeCell,

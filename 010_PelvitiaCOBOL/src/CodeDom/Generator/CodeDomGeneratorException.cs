@@ -72,14 +72,14 @@ namespace Pelvitia.COBOL.CodeDom.Generator
       // A null type falls back to the message without a type name, so callers may pass null.
       if (type == null)
       {
-        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessage");
+        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessage", (object[])null);
         // The format comes from resources. The reason fills placeholder {0}, and for a typed
         // message the type's external name fills {0} and the reason fills {1}.
         message = string.Format(format, reason); // attach text
       }
       else
       {
-        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessageWithType");
+        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessageWithType", (object[])null);
         message = string.Format(format, type.ExternalName, reason); // attach text
       }
       return new CodeDomGeneratorException(message);
@@ -99,14 +99,14 @@ namespace Pelvitia.COBOL.CodeDom.Generator
       // any other parent gets the plain message, which holds only the reason.
       if (member != null && member.Parent is TypeGenerator)
       {
-        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessageWithMember");
+        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessageWithMember", (object[])null);
         // Placeholders are {0} for the parent type name, {1} for the member name and {2} for the
         // reason.
         message = string.Format(format, member.Parent.ExternalName, member.ExternalName, reason); // attach text
       }
       else
       {
-        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessage");
+        format = CodeDomResourceDispenser.GetString("CodeDomGeneratorException/BaseMessage", (object[])null);
         message = string.Format(format, reason); // attach text
       }
       return new CodeDomGeneratorException(message);
