@@ -27,7 +27,7 @@ namespace Pelvitia.COBOL.Tests
         static FMB1cm Declare(ILI ili, byte organization, byte access, int maxLength, string path, byte[] extension = null, byte flag4 = 0, byte lockMode = 0)
         {
             byte[] name = Encoding.UTF8.GetBytes(path);
-            var fmb2 = new byte[32 + name.Length + 64];
+            var fmb2 = new byte[32 + name.Length + 96];
             fmb2[0] = organization;
             fmb2[3] = flag4;
             fmb2[2] = access;
@@ -123,7 +123,8 @@ namespace Pelvitia.COBOL.Tests
 
             Assert.Equal("35", Open(ili, file, OpenInput));
         }
-            [Fact]
+
+        [Fact]
         public void LineSequentialWriteExtendRead()
         {
             ILI ili = ProgramControlTests.EnterProgram();
@@ -206,17 +207,29 @@ namespace Pelvitia.COBOL.Tests
             File.Delete(path);
         }
 
-        // Primary key: the first 4 bytes of the record, no alternate keys.
-        static FMB1cm DeclareIndexed(ILI ili, string path)
+        // Keys of (offset, length, duplicates): the primary key first. The extension holds the
+        // alternate count, the segment count and the key table's offset, then a 16-byte entry
+        // per key, then an 8-byte segment entry per key.
+        static FMB1cm DeclareIndexed(ILI ili, string path, params (int offset, int length, bool duplicates)[] keys)
         {
-            int extensionAt = 32 + Encoding.UTF8.GetByteCount(path);
-            var extension = new byte[32];
-            BitConverter.GetBytes((short)1).CopyTo(extension, 2);
+            if (keys.Length == 0) keys = new[] { (0, 4, false) };
+            int extensionAt = 32 + Encoding.UTF8.GetByteCount(path), segmentsAt = 8 + 16 * keys.Length;
+            var extension = new byte[segmentsAt + 8 * keys.Length];
+            BitConverter.GetBytes((short)(keys.Length - 1)).CopyTo(extension, 0);
+            BitConverter.GetBytes((short)keys.Length).CopyTo(extension, 2);
             BitConverter.GetBytes(extensionAt + 8).CopyTo(extension, 4);
-            BitConverter.GetBytes(extensionAt + 24).CopyTo(extension, 8);
-            BitConverter.GetBytes((short)1).CopyTo(extension, 12);
-            BitConverter.GetBytes((short)4).CopyTo(extension, 14);
-            extension[24 + 5] = 4;
+            for (int k = 0; k < keys.Length; k++)
+            {
+                int entry = 8 + 16 * k, segment = segmentsAt + 8 * k;
+                BitConverter.GetBytes(extensionAt + segment).CopyTo(extension, entry);
+                BitConverter.GetBytes((short)1).CopyTo(extension, entry + 4);
+                BitConverter.GetBytes((short)keys[k].length).CopyTo(extension, entry + 6);
+                BitConverter.GetBytes((short)k).CopyTo(extension, entry + 8);
+                extension[entry + 10] = (byte)(keys[k].duplicates ? 0x80 : 0);
+                BitConverter.GetBytes(keys[k].offset).CopyTo(extension, entry + 12);
+                BitConverter.GetBytes(keys[k].offset).CopyTo(extension, segment);
+                extension[segment + 5] = (byte)keys[k].length;
+            }
             return Declare(ili, 0x60, Dynamic, 10, path, extension);
         }
 
@@ -251,7 +264,61 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal("00", Close(ili, file));
             File.Delete(path);
         }
-            [Fact]
+
+        static string ReadByKey(ILI ili, FMB1cm file, byte key, string record)
+        {
+            Move(file, record);
+            file.fm1stprm[3] = key;
+            return Verb(ili, file, READ, KEYED, file.JMP5READ);
+        }
+
+        [Fact]
+        public void IndexedByAlternateKeys()
+        {
+            ILI ili = ProgramControlTests.EnterProgram();
+            string path = TempFile();
+            // Key 1: bytes 5-7 WITH DUPLICATES; key 2: byte 9, unique.
+            FMB1cm file = DeclareIndexed(ili, path, (0, 4, false), (5, 3, true), (9, 1, false));
+            Assert.Equal("00", Open(ili, file, OpenOutput));
+            foreach (string record in new[] { "K001 AAA 1", "K002 BBB 2", "K003 AAA 3", "K004 CCC 4" })
+                Assert.Equal("00", Write(ili, file, record));
+            Assert.Equal("22", Write(ili, file, "K005 DDD 2"));
+            Assert.Equal("00", Close(ili, file));
+
+            Assert.Equal("00", Open(ili, file, OpenIO));
+            Assert.Equal("00", ReadByKey(ili, file, 2, "         3"));
+            Assert.Equal("K003 AAA 3", Record(file));
+            Assert.Equal("23", ReadByKey(ili, file, 1, "     ZZZ"));
+            // READ by the alternate key gives the first written of the duplicates, READ NEXT goes
+            // on in that key's order.
+            Assert.Equal("00", ReadByKey(ili, file, 1, "     AAA"));
+            Assert.Equal("K001 AAA 1", Record(file));
+            var order = new StringBuilder();
+            while (ReadNext(ili, file) == "00")
+                order.Append(Record(file).Substring(0, 4) + " ");
+            Assert.Equal("K003 K002 K004 ", order.ToString());
+            // START on the alternate key, then REWRITE and DELETE keep it right.
+            Move(file, "     BBB");
+            file.fm1stprm[3] = 1;
+            Assert.Equal("00", Verb(ili, file, START, 0x20, file.JMP5STRT));
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("K002 BBB 2", Record(file));
+            Move(file, "K002 CCC 3");
+            Assert.Equal("22", Verb(ili, file, REWRITE, 0, file.JMP5RWRT));
+            Move(file, "K002 CCC 2");
+            Assert.Equal("00", Verb(ili, file, REWRITE, 0, file.JMP5RWRT));
+            Assert.Equal("00", ReadByKey(ili, file, 1, "     CCC"));
+            Assert.Equal("K002 CCC 2", Record(file));
+            Move(file, "K001");
+            file.fm1stprm[3] = 0;
+            Assert.Equal("00", Verb(ili, file, DELETE, 0, file.JMP5DELT));
+            Assert.Equal("00", ReadByKey(ili, file, 1, "     AAA"));
+            Assert.Equal("K003 AAA 3", Record(file));
+            Assert.Equal("00", Close(ili, file));
+            File.Delete(path);
+        }
+
+        [Fact]
         public void RecordLockHeldUntilUnlock()
         {
             ILI ili = ProgramControlTests.EnterProgram();

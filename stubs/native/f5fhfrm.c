@@ -10,7 +10,9 @@
  * Files: sequential records are fixed at the maximum record length, or a 4-byte length and the
  * data when variable; line sequential records end in CR LF; relative and indexed files hold
  * slots of [presence byte][4-byte length][maximum record length], a relative record n in slot
- * n - 1 and indexed records in the order written, found by a search on the primary key.
+ * n - 1 and indexed records in the order written, found by a search on the key of reference
+ * (the primary key or an alternate one of the OPEN's key description, duplicates in the order
+ * written).
  * Error codes are those that the runtime's tables (ZCRMOCER, ZCRMIOER) translate.
  */
 #include <errno.h>
@@ -32,15 +34,16 @@
 
 #define MAX_FILES 256
 #define MAX_KEY 256
+#define MAX_KEYS 16
 
 typedef struct {
     int used, fd, rw, org, delim, varlen, maxlen, access, lockfile, cei;
     char path[1024];
-    int nseg, segoff[16], seglen[16];
+    int nkey, nseg[MAX_KEYS], segoff[MAX_KEYS][16], seglen[MAX_KEYS][16], dup[MAX_KEYS];
     off_t next;       /* sequential: offset of the next record; relative: slot of the next READ NEXT */
     off_t last;       /* offset (or slot) of the last record read, for REWRITE/DELETE LAST */
     int lastlen;
-    unsigned char key[MAX_KEY]; int keylen, havekey, inclusive;
+    unsigned char key[MAX_KEY]; int keylen, havekey, inclusive, kref; /* position: key kref of slot last */
     long locked;      /* slot of the record this handle holds locked, -1 none */
 } fmfile;
 
@@ -167,29 +170,40 @@ static off_t slots(fmfile *f)
     return st.st_size / slotsize(f);
 }
 
-static int keyof(fmfile *f, const unsigned char *rec, unsigned char *key)
+static int keyof(fmfile *f, int k, const unsigned char *rec, unsigned char *key)
 {
     int n = 0;
-    for (int i = 0; i < f->nseg; i++) { memcpy(key + n, rec + f->segoff[i], f->seglen[i]); n += f->seglen[i]; }
+    for (int i = 0; i < f->nseg[k]; i++) { memcpy(key + n, rec + f->segoff[k][i], f->seglen[k][i]); n += f->seglen[k][i]; }
     return n;
 }
 
-/* The slot with the smallest key that matches cond (32 equal, 16 greater, 48 greater or equal)
-   over the first keylen bytes of the key. */
-static off_t findkey(fmfile *f, const unsigned char *key, int keylen, int cond)
+/* In the order of key k (equal keys in slot order), the first slot that matches cond over the
+   first keylen bytes of the key: 32 equal, 16 greater, 48 greater or equal; with after >= 0 an
+   equal key counts only in a slot beyond after. skip is a slot left out. */
+static off_t findkey(fmfile *f, int k, const unsigned char *key, int keylen, int cond, off_t after, off_t skip)
 {
-    unsigned char *rec = malloc(f->maxlen), k[MAX_KEY], best[MAX_KEY];
+    unsigned char *rec = malloc(f->maxlen), rk[MAX_KEY], best[MAX_KEY];
     off_t found = -1, n = slots(f);
     int len, klen = 0;
     for (off_t s = 0; s < n; s++) {
-        if (!readslot(f, s, rec, &len)) continue;
-        klen = keyof(f, rec, k);
-        int c = key ? memcmp(k, key, keylen < klen ? keylen : klen) : 1;
+        if (s == skip || !readslot(f, s, rec, &len)) continue;
+        klen = keyof(f, k, rec, rk);
+        int c = key ? memcmp(rk, key, keylen < klen ? keylen : klen) : 1;
         int ok = (cond == 32 && c == 0) || (cond == 16 && c > 0) || (cond == 48 && c >= 0);
-        if (ok && (found < 0 || memcmp(k, best, klen) < 0)) { found = s; memcpy(best, k, klen); }
+        if (ok && c == 0 && after >= 0 && s <= after) ok = 0;
+        if (ok && (found < 0 || memcmp(rk, best, klen) < 0)) { found = s; memcpy(best, rk, klen); }
     }
     free(rec);
     return found;
+}
+
+/* A key that allows no duplicates already stands in a slot other than skip. */
+static int duplicate(fmfile *f, const unsigned char *rec, off_t skip)
+{
+    unsigned char key[MAX_KEY];
+    for (int k = 0; k < f->nkey; k++)
+        if (!f->dup[k] && findkey(f, k, key, keyof(f, k, rec, key), 32, -1, skip) >= 0) return 1;
+    return 0;
 }
 
 /* Another handle on the same file holds this slot locked. */
@@ -235,12 +249,17 @@ static int fmopen(unsigned char *req, int *handle)
     f->lockfile = (flags & 0x80) != 0;
     unsigned char *kd = find(req, 18);
     if (kd) {
+        /* [length][flags: 0x10 duplicates, 0x20 another segment follows][offset low][offset high] */
         uint32_t kl; memcpy(&kl, kd + 2, 4);
-        for (uint32_t i = 0; i + 4 <= kl && f->nseg < 16; i += 4) {
+        for (uint32_t i = 0; i + 4 <= kl && f->nkey < MAX_KEYS; i += 4) {
             unsigned char *e = kd + 6 + i;
-            f->seglen[f->nseg] = e[0];
-            f->segoff[f->nseg++] = e[2] | (e[3] << 8);
-            if (!(e[1] & 0x20)) break;
+            int k = f->nkey;
+            if (f->nseg[k] < 16) {
+                f->seglen[k][f->nseg[k]] = e[0];
+                f->segoff[k][f->nseg[k]++] = e[2] | (e[3] << 8);
+            }
+            f->dup[k] = (e[1] & 0x10) != 0;
+            if (!(e[1] & 0x20)) f->nkey++;
         }
     }
     f->next = (flags & 0x20) ? lseek(fd, 0, SEEK_END) : 0;
@@ -335,52 +354,68 @@ static int relop(fmfile *f, int func, unsigned char *req, unsigned char *record,
     return 0;
 }
 
+/* Indexed files: the request's key description names the key of reference (its first byte,
+   the key number, indexes the keys of the OPEN); DELETE and REWRITE go by the primary key. */
 static int idxop(fmfile *f, int func, unsigned char *req, unsigned char *record, int *len)
 {
-    unsigned char key[MAX_KEY], *kv = find(req, 32);
-    int cond = num(req, 24, 32), klen, l;
+    unsigned char key[MAX_KEY], *kv = find(req, 32), *kr = find(req, 18);
+    int cond = num(req, 24, 32), k = kr && kr[6] < f->nkey ? kr[6] : 0, klen, l;
     off_t s;
+    if (func == 5 || func == 11 || func == 14 || func == 15) k = 0;
     if (kv) { memcpy(&klen, kv + 2, 4); memcpy(key, kv + 6, klen); }
-    else klen = keyof(f, record, key);
+    else klen = keyof(f, k, record, key);
     switch (func) {
     case 9: case 5: case 11: /* READ, DELETE, REWRITE by key */
-        s = findkey(f, key, klen, 32);
+        s = findkey(f, k, key, klen, 32, -1, -1);
         if (s < 0) return ERR_NO_RECORD;
         if (lockedbyother(f, s)) return ERR_RECORD_LOCKED;
+        if (func == 11 && duplicate(f, record, s)) return ERR_DUPLICATE;
         if (func == 9) readslot(f, s, record, len);
         else if (func == 5) writeslot(f, s, 0, 0, 0);
         else writeslot(f, s, record, num(req, 30, f->maxlen), 1);
         break;
-    case 10: /* READ NEXT */
-        s = findkey(f, f->havekey ? f->key : 0, f->keylen, f->havekey && !f->inclusive ? 16 : 48);
+    case 10: /* READ NEXT in the order of the key of reference */
+        k = f->kref;
+        s = findkey(f, k, f->havekey ? f->key : 0, f->keylen, f->havekey && !f->inclusive ? 16 : 48, -1, -1);
+        if (f->havekey && !f->inclusive) {
+            off_t same = findkey(f, k, f->key, f->keylen, 32, f->last, -1);
+            if (same >= 0) s = same;
+        }
         if (s < 0) return ERR_END_OF_FILE;
         if (lockedbyother(f, s)) return ERR_RECORD_LOCKED;
         readslot(f, s, record, len);
         break;
     case 7: /* START */
-        s = findkey(f, key, klen, cond & 0x70);
+        s = findkey(f, k, key, klen, cond & 0x70, -1, -1);
         if (s < 0) return ERR_NO_RECORD;
         {
             unsigned char *rec = malloc(f->maxlen);
             readslot(f, s, rec, &l);
-            f->keylen = keyof(f, rec, f->key);
+            f->keylen = keyof(f, k, rec, f->key);
             free(rec);
         }
-        f->havekey = 1; f->inclusive = 1;
+        f->kref = k; f->havekey = 1; f->inclusive = 1;
         return 0;
     case 14: case 15: /* WRITE */
         if (func == 15 && f->access == 0x4000 && f->havekey && memcmp(key, f->key, klen) <= 0) return ERR_KEY_SEQUENCE;
-        if (findkey(f, key, klen, 32) >= 0) return ERR_DUPLICATE;
-        if (!writeslot(f, slots(f), record, num(req, 30, f->maxlen), 1)) return ERR_PERMANENT;
-        memcpy(f->key, key, klen); f->havekey = 1; f->inclusive = 0;
+        if (duplicate(f, record, -1)) return ERR_DUPLICATE;
+        s = slots(f);
+        if (!writeslot(f, s, record, num(req, 30, f->maxlen), 1)) return ERR_PERMANENT;
+        memcpy(f->key, key, klen); f->keylen = klen; f->kref = 0; f->havekey = 1; f->inclusive = 0;
+        f->last = s;
         return 0;
     case 12: case 6: /* REWRITE, DELETE of the last record read */
         s = f->last;
         if (s < 0 || !readslot(f, s, 0, &l)) return ERR_NO_RECORD;
         if (func == 12) {
-            unsigned char k2[MAX_KEY];
-            keyof(f, record, k2);
-            if (memcmp(k2, f->key, klen)) return ERR_KEY_SEQUENCE;
+            unsigned char *rec = malloc(f->maxlen), k1[MAX_KEY], k2[MAX_KEY];
+            readslot(f, s, rec, &l);
+            int n = keyof(f, 0, rec, k1);
+            keyof(f, 0, record, k2);
+            int same = memcmp(k1, k2, n) == 0;
+            free(rec);
+            if (!same) return ERR_KEY_SEQUENCE;
+            if (duplicate(f, record, s)) return ERR_DUPLICATE;
             writeslot(f, s, record, num(req, 30, f->maxlen), 1);
         } else writeslot(f, s, 0, 0, 0);
         break;
@@ -388,8 +423,8 @@ static int idxop(fmfile *f, int func, unsigned char *req, unsigned char *record,
         return ERR_PERMANENT;
     }
     if (func == 9 || func == 10) {
-        f->keylen = keyof(f, record, f->key);
-        f->havekey = 1; f->inclusive = 0;
+        f->keylen = keyof(f, k, record, f->key);
+        f->kref = k; f->havekey = 1; f->inclusive = 0;
         f->locked = f->rw && !(num(req, 25, 0) & 128) ? s : -1;
     }
     f->last = s;

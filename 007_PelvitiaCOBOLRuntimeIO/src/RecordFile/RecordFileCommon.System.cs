@@ -184,8 +184,9 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 
 		/// <summary>
 		/// Sends one record request: the record length for a write, the record number of a relative
-		/// file, the key of an indexed file taken from the record area, the START relation, and
-		/// no lock when rxroptex has 0x00040000 alone. The response sets rxcrecle and rxcrrn.
+		/// file, the key of reference of an indexed file (rxrkinfa from ygenrpl) and its value taken
+		/// from the record area, the START relation, and no lock when rxroptex has 0x00040000
+		/// alone. The response sets rxcrecle and rxcrrn.
 		/// </summary>
 		private static int yiosys(PCB zapcba, RPLX zarplxa, uint zafunc)
 		{
@@ -200,6 +201,10 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			if (zaacbxa.axratrb[0] == 'R')
 			{
 				MiddleFrame.BldNumParm(MiddleFrame.FM_REC_NUMBER, zarplxa.rxrarg);
+			}
+			if (zarplxa.rxckinfl > 0)
+			{
+				MiddleFrame.BldStrParm(MiddleFrame.FM_KEY_DESCRIPTION, (uint)zarplxa.rxckinfl, zarplxa.rxrkinfa);
 			}
 			if ((zarplxa.rxroptcd & 0x08000000) != 0 || zafunc == MiddleFrame.FM_POS_RANDOM)
 			{
