@@ -24,7 +24,8 @@ namespace Pelvitia.COBOL.Tests
         static string TempFile() => Path.Combine(Path.GetTempPath(), "pelvitia-" + Guid.NewGuid().ToString("N"));
 
         // FMB2 entry: header of 30 bytes, the file name literal, then the organisation extension.
-        static FMB1cm Declare(ILI ili, byte organization, byte access, int maxLength, string path, byte[] extension = null, byte flag4 = 0, byte lockMode = 0)
+        // assign: 1 a disk file name, 3 a literal (where a ",BSAM" or ",EXFH" suffix counts).
+        static FMB1cm Declare(ILI ili, byte organization, byte access, int maxLength, string path, byte[] extension = null, byte flag4 = 0, byte lockMode = 0, byte assign = 1)
         {
             byte[] name = Encoding.UTF8.GetBytes(path);
             var fmb2 = new byte[32 + name.Length + 96];
@@ -37,7 +38,7 @@ namespace Pelvitia.COBOL.Tests
             BitConverter.GetBytes(maxLength).CopyTo(fmb2, 12);
             BitConverter.GetBytes((short)32).CopyTo(fmb2, 16);
             BitConverter.GetBytes(name.Length).CopyTo(fmb2, 20);
-            fmb2[28] = 1;
+            fmb2[28] = assign;
             fmb2[29] = lockMode;
             name.CopyTo(fmb2, 32);
             if (extension != null) extension.CopyTo(fmb2, extensionAt);
@@ -47,6 +48,7 @@ namespace Pelvitia.COBOL.Tests
             file.fm1record = new COBOLData(new byte[maxLength], 0, maxLength);
             file.fm1fsdata = new COBOLData(new byte[2], 0, 2);
             file.fm1crecl = maxLength;
+            if (assign == 3) file.fm1fileid = new COBOLData(name, 0, name.Length);
             return file;
         }
 
@@ -145,6 +147,68 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal("00", ReadNext(ili, file));
             Assert.Equal("SECOND    ", Record(file));
             Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("10", ReadNext(ili, file));
+            Assert.Equal("00", Close(ili, file));
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void BsamFilesReadAndWriteThroughTheirBuffer()
+        {
+            ILI ili = ProgramControlTests.EnterProgram();
+            string path = TempFile();
+            FMB1cm file = Declare(ili, 0x40, Sequential, 8, path + ",BSAM", assign: 3);
+            Assert.Equal("00", Open(ili, file, OpenOutput));
+            Assert.Equal("00", Write(ili, file, "ALPHA"));
+            Assert.Equal("00", Close(ili, file));
+            Assert.Equal("ALPHA   ", File.ReadAllText(path));
+            Assert.Equal("00", Open(ili, file, OpenExtend));
+            Assert.Equal("00", Write(ili, file, "BRAVO"));
+            Assert.Equal("00", Write(ili, file, "CHARLIE"));
+            Assert.Equal("00", Close(ili, file));
+            Assert.Equal("ALPHA   BRAVO   CHARLIE ", File.ReadAllText(path));
+            Assert.Equal("00", Open(ili, file, OpenInput));
+            var records = new StringBuilder();
+            while (ReadNext(ili, file) == "00")
+                records.Append(Record(file) + "|");
+            Assert.Equal("ALPHA   |BRAVO   |CHARLIE |", records.ToString());
+            Assert.Equal("00", Close(ili, file));
+            File.Delete(path);
+
+            file = Declare(ili, 0x0C, Sequential, 10, path + ",BSAM", assign: 3);
+            Assert.Equal("00", Open(ili, file, OpenOutput));
+            Assert.Equal("00", Write(ili, file, "FIRST"));
+            Assert.Equal("00", Write(ili, file, "SECOND"));
+            Assert.Equal("00", Close(ili, file));
+            Assert.Equal(new[] { "FIRST     ", "SECOND    " }, File.ReadAllLines(path));
+            Assert.Equal("00", Open(ili, file, OpenInput));
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("FIRST     ", Record(file));
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("SECOND    ", Record(file));
+            Assert.Equal("10", ReadNext(ili, file));
+            Assert.Equal("00", Close(ili, file));
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void ExternalFileHandlerCarriesOutTheVerbs()
+        {
+            Environment.SetEnvironmentVariable("@CBR_EXFH_API", "TESTEXFH");
+            Environment.SetEnvironmentVariable("@CBR_EXFH_LOAD", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libtestexfh.so"));
+            ILI ili = ProgramControlTests.EnterProgram();
+            string path = TempFile();
+            FMB1cm file = Declare(ili, 0x40, Sequential, 6, path + ",EXFH", assign: 3);
+            Assert.Equal("00", Open(ili, file, OpenOutput));
+            Assert.Equal("00", Write(ili, file, "ONE"));
+            Assert.Equal("00", Write(ili, file, "TWO"));
+            Assert.Equal("00", Close(ili, file));
+            Assert.Equal(new[] { "REC:ONE   ", "REC:TWO   " }, File.ReadAllLines(path));
+            Assert.Equal("00", Open(ili, file, OpenInput));
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("ONE   ", Record(file));
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("TWO   ", Record(file));
             Assert.Equal("10", ReadNext(ili, file));
             Assert.Equal("00", Close(ili, file));
             File.Delete(path);

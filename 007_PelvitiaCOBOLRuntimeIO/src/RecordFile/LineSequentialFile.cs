@@ -924,6 +924,8 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
         /// </summary>
         private int yrdbuff(ILI zaili, COBOLData zardatad, int zardatln)
         {
+            // The offset moves as a cursor over a copy of its own, not over the caller's item.
+            zardatad = new COBOLData(zardatad.Block, zardatad.Offset, zardatad.Length);
             // Takes one record from the read buffer. rplx.r_datnex points at the next unread byte
             // and r_datlen counts the unread bytes; zardatln is the room still left in the record,
             // zardlen counts the data bytes copied, and zardatad.Offset advances with each copy. A
@@ -1565,6 +1567,8 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
         /// </summary>
         private int ywrbuff(ILI zaili, COBOLData zardatad, int zardatln)
         {
+            // The offset moves as a cursor over a copy of its own, not over the caller's item.
+            zardatad = new COBOLData(zardatad.Block, zardatad.Offset, zardatad.Length);
             int zawork;
             RPLX rplx = this.fm1fwa.fwarplx[0];
  

@@ -75,7 +75,27 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 
 		internal static int yclssys(PCB zapcba, ACBX zaacbxa)
 		{
+			// A BSAM file opened OUTPUT or EXTEND: the records still in the write buffer go to the
+			// end of the file before it closes.
+			RPLX zarplxa = zaacbxa.axrrplxa;
+			int zaflush = 0;
+			if ((zaacbxa.axcflag & WAIT_ABANDONED) != 0 && zarplxa != null && zarplxa.r_bufad != IntPtr.Zero
+				&& zarplxa.r_areasz > 0 && (zaacbxa.axrfmba.fm1omode == 3 || zaacbxa.axrfmba.fm1omode == 4))
+			{
+				int zahigh = 0;
+				uint zadone;
+				SetFilePointer(zaacbxa.axcfldes, 0, out zahigh, FILE_END);
+				if (!WriteFile(zaacbxa.axcfldes, zarplxa.r_bufad, (uint)zarplxa.r_areasz, out zadone, 0))
+				{
+					zaflush = Marshal.GetLastWin32Error();
+				}
+				zarplxa.r_areasz = 0;
+			}
 			int zarc = ysendone(zapcba, zaacbxa, MiddleFrame.FM_CLOSE);
+			if (zarc == 0)
+			{
+				zarc = zaflush;
+			}
 			zaacbxa.a_syscl = ZCVNOERR;
 			if (zaacbxa.axrrplxa != null && zaacbxa.axrrplxa.rxcrecad != IntPtr.Zero)
 			{

@@ -948,6 +948,8 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
         /// </summary>
         int yrdbuff(ILI zaili, COBOLData zardatad, int zardatln) 
         {
+            // The offset moves as a cursor over a copy of its own, not over the caller's item.
+            zardatad = new COBOLData(zardatad.Block, zardatad.Offset, zardatad.Length);
             int ytlofull;
             int yrdcmdcd;
             RPLX rplexblk = fm1fwa.fwarplx[0];
@@ -1231,6 +1233,8 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
         /// </summary>
         int ywrbuff(ILI zaili, COBOLData zardatad, int zardatln) 
         {
+            // The offset moves as a cursor over a copy of its own, not over the caller's item.
+            zardatad = new COBOLData(zardatad.Block, zardatad.Offset, zardatad.Length);
             int ytlofull;
             RPLX rplexblk = fm1fwa.fwarplx[0];
             // A null next pointer means the buffer has not been used for writing yet, so it starts
