@@ -25,11 +25,12 @@ namespace Pelvitia.COBOL.Tests
 
         // FMB2 entry: header of 30 bytes, the file name literal, then the organisation extension.
         // assign: 1 a disk file name, 3 a literal (where a ",BSAM" or ",EXFH" suffix counts).
-        static FMB1cm Declare(ILI ili, byte organization, byte access, int maxLength, string path, byte[] extension = null, byte flag4 = 0, byte lockMode = 0, byte assign = 1)
+        static FMB1cm Declare(ILI ili, byte organization, byte access, int maxLength, string path, byte[] extension = null, byte flag4 = 0, byte lockMode = 0, byte assign = 1, byte flag2 = 0)
         {
             byte[] name = Encoding.UTF8.GetBytes(path);
             var fmb2 = new byte[32 + name.Length + 96];
             fmb2[0] = organization;
+            fmb2[1] = flag2;
             fmb2[3] = flag4;
             fmb2[2] = access;
             short extensionAt = (short)(32 + name.Length);
@@ -172,6 +173,26 @@ namespace Pelvitia.COBOL.Tests
             while (ReadNext(ili, file) == "00")
                 records.Append(Record(file) + "|");
             Assert.Equal("ALPHA   |BRAVO   |CHARLIE |", records.ToString());
+            Assert.Equal("00", Close(ili, file));
+            File.Delete(path);
+
+            // Variable-length records (RECORD VARYING, its length set back on READ): a 4-byte
+            // length, the data and the length again.
+            file = Declare(ili, 0x40, Sequential, 8, path + ",BSAM", assign: 3, flag2: 0x0C);
+            Assert.Equal("00", Open(ili, file, OpenOutput));
+            foreach (string text in new[] { "AB", "CDEFG" })
+            {
+                Move(file, text);
+                file.fm1crecl = text.Length;
+                Assert.Equal("00", Verb(ili, file, WRITE, 0, file.JMP5WRIT));
+            }
+            Assert.Equal("00", Close(ili, file));
+            Assert.Equal("02-00-00-00-41-42-02-00-00-00-05-00-00-00-43-44-45-46-47-05-00-00-00", BitConverter.ToString(File.ReadAllBytes(path)));
+            Assert.Equal("00", Open(ili, file, OpenInput));
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal(2, file.fm1crecl);
+            Assert.Equal("00", ReadNext(ili, file));
+            Assert.Equal("CDEFG", Record(file).Substring(0, file.fm1crecl));
             Assert.Equal("00", Close(ili, file));
             File.Delete(path);
 
