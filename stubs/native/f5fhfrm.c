@@ -376,11 +376,8 @@ static int idxop(fmfile *f, int func, unsigned char *req, unsigned char *record,
         break;
     case 10: /* READ NEXT in the order of the key of reference */
         k = f->kref;
-        s = findkey(f, k, f->havekey ? f->key : 0, f->keylen, f->havekey && !f->inclusive ? 16 : 48, -1, -1);
-        if (f->havekey && !f->inclusive) {
-            off_t same = findkey(f, k, f->key, f->keylen, 32, f->last, -1);
-            if (same >= 0) s = same;
-        }
+        /* after the record at the position: its key in a later slot, or a greater key */
+        s = findkey(f, k, f->havekey ? f->key : 0, f->keylen, 48, f->havekey && !f->inclusive ? f->last : -1, -1);
         if (s < 0) return ERR_END_OF_FILE;
         if (lockedbyother(f, s)) return ERR_RECORD_LOCKED;
         readslot(f, s, record, len);
