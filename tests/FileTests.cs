@@ -215,11 +215,28 @@ namespace Pelvitia.COBOL.Tests
         [Fact]
         public void ExternalFileHandlerCarriesOutTheVerbs()
         {
+            string library = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libtestexfh.so");
             Environment.SetEnvironmentVariable("@CBR_EXFH_API", "TESTEXFH");
-            Environment.SetEnvironmentVariable("@CBR_EXFH_LOAD", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libtestexfh.so"));
+            Environment.SetEnvironmentVariable("@CBR_EXFH_LOAD", library);
+            HandlerCarriesOutTheVerbs(path => path + ",EXFH");
+            Environment.SetEnvironmentVariable("@CBR_EXFH_API", null);
+            Environment.SetEnvironmentVariable("@CBR_EXFH_LOAD", null);
+            // The information file names the handler; without @CBR_EXFH_API the OPEN ends in 90.
+            string information = TempFile();
+            File.WriteAllLines(information, new[] { "[EXFH]", "@CBR_EXFH_API=TESTEXFH", "@CBR_EXFH_LOAD=" + library });
+            HandlerCarriesOutTheVerbs(path => path + ",EXFH,INF(" + information + ")");
+            File.WriteAllLines(information, new[] { "[EXFH]", "@CBR_EXFH_LOAD=" + library });
+            ILI ili = ProgramControlTests.EnterProgram();
+            FMB1cm file = Declare(ili, 0x40, Sequential, 6, TempFile() + ",EXFH,INF(" + information + ")", assign: 3);
+            Assert.Equal("90", Open(ili, file, OpenOutput));
+            File.Delete(information);
+        }
+
+        static void HandlerCarriesOutTheVerbs(Func<string, string> name)
+        {
             ILI ili = ProgramControlTests.EnterProgram();
             string path = TempFile();
-            FMB1cm file = Declare(ili, 0x40, Sequential, 6, path + ",EXFH", assign: 3);
+            FMB1cm file = Declare(ili, 0x40, Sequential, 6, name(path), assign: 3);
             Assert.Equal("00", Open(ili, file, OpenOutput));
             Assert.Equal("00", Write(ili, file, "ONE"));
             Assert.Equal("00", Write(ili, file, "TWO"));

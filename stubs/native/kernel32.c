@@ -3,10 +3,12 @@
  * Pelvitia.COBOL.Runtime.dll.config for that assembly only). ReadFile, WriteFile and
  * SetFilePointer work on the descriptors that the file manager stand-in hands out for BSAM
  * files; LoadLibrary, GetProcAddress and FreeLibrary load an external file handler over
- * dlopen, dlsym and dlclose; GetPrivateProfileString reads one key of an information file.
+ * dlopen, dlsym and dlclose; GetPrivateProfileString reads one key of an information file into
+ * the caller's UTF-16 buffer.
  */
 #include <ctype.h>
 #include <dlfcn.h>
+#include <iconv.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
@@ -54,28 +56,55 @@ static char *trim(char *s)
     return s;
 }
 
-/* The value of key in [section] of file, or the default; returns the number of characters
-   copied into value, which holds size characters with the terminator. */
-uint32_t GetPrivateProfileString(const char *section, const char *key, const char *dflt, char *value, uint32_t size, const char *file)
+/* The caller's UTF-16 text as UTF-8 in out, which holds size bytes with the terminator. */
+static void narrow(const uint16_t *in, char *out, size_t size)
 {
-    char line[1024], *found = 0;
+    size_t left = 0;
+    char *from = (char *)in;
+    while (in && in[left]) left++;
+    left *= 2;
+    size--;
+    iconv_t cd = iconv_open("UTF-8", "UTF-16LE");
+    iconv(cd, &from, &left, &out, &size);
+    iconv_close(cd);
+    *out = 0;
+}
+
+/* The value of key in [section] of file, or the default; all strings are UTF-16, as the W
+   function takes them. Returns the number of characters copied into value, which holds size
+   characters with the terminator. */
+uint32_t GetPrivateProfileString(const uint16_t *section, const uint16_t *key, const uint16_t *dflt, uint16_t *value, uint32_t size, const uint16_t *file)
+{
+    char want_section[256], want_key[256], name[1024], line[1024], *found = 0;
     int in = 0;
-    FILE *f = fopen(file, "r");
+    narrow(section, want_section, sizeof want_section);
+    narrow(key, want_key, sizeof want_key);
+    narrow(file, name, sizeof name);
+    FILE *f = fopen(name, "r");
     while (f && !found && fgets(line, sizeof line, f)) {
         char *t = trim(line), *eq = strchr(t, '=');
         if (*t == '[') {
             char *close = strchr(t, ']');
             if (close) *close = 0;
-            in = strcasecmp(t + 1, section) == 0;
+            in = strcasecmp(t + 1, want_section) == 0;
         } else if (in && eq) {
             *eq = 0;
-            if (strcasecmp(trim(t), key) == 0) found = trim(eq + 1);
+            if (strcasecmp(trim(t), want_key) == 0) found = trim(eq + 1);
         }
     }
-    const char *from = found ? found : dflt ? dflt : "";
-    uint32_t n = size == 0 ? 0 : (uint32_t)strlen(from);
-    if (size > 0 && n >= size) n = size - 1;
-    if (size > 0) { memmove(value, from, n); value[n] = 0; }
+    uint32_t n = 0;
+    if (size > 0 && found) {
+        char *to = (char *)value;
+        size_t left = strlen(found), room = (size_t)(size - 1) * 2;
+        iconv_t cd = iconv_open("UTF-16LE", "UTF-8");
+        iconv(cd, &found, &left, &to, &room);
+        iconv_close(cd);
+        n = (uint32_t)((to - (char *)value) / 2);
+    } else if (size > 0) {
+        while (dflt && dflt[n] && n < size - 1) n++;
+        memmove(value, dflt, n * 2);
+    }
+    if (size > 0) value[n] = 0;
     if (f) fclose(f);
     return n;
 }

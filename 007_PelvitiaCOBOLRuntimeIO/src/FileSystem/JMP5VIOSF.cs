@@ -25,9 +25,10 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
 
         /// <summary>
         /// Reads one key from an INI-format settings file. The return value is the number of
-        /// characters copied, and yopnsys treats 0 as a missing key.
+        /// characters copied, and yopnsys treats 0 as a missing key. The value is written into
+        /// lpReturnedString's own characters, which Unicode hands over in place.
         /// </summary>
-        [DllImport("kernel32.dll", CharSet=CharSet.Auto)]
+        [DllImport("kernel32.dll", CharSet=CharSet.Unicode)]
         [SuppressUnmanagedCodeSecurity]
         private static extern UInt32 GetPrivateProfileString(
             String lpAppName,
