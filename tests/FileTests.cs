@@ -197,16 +197,24 @@ namespace Pelvitia.COBOL.Tests
             File.Delete(path);
 
             file = Declare(ili, 0x0C, Sequential, 10, path + ",BSAM", assign: 3);
+            WritesAndReadsBack(ili, file, path, new[] { "FIRST", "SECOND" }, new[] { "FIRST     ", "SECOND    " });
+        }
+
+        // OPEN OUTPUT, WRITE each text, CLOSE, the file's lines, then OPEN INPUT and READ NEXT
+        // giving each record (the text padded to the record) and 10 at the end.
+        static void WritesAndReadsBack(ILI ili, FMB1cm file, string path, string[] texts, string[] lines)
+        {
             Assert.Equal("00", Open(ili, file, OpenOutput));
-            Assert.Equal("00", Write(ili, file, "FIRST"));
-            Assert.Equal("00", Write(ili, file, "SECOND"));
+            foreach (string text in texts)
+                Assert.Equal("00", Write(ili, file, text));
             Assert.Equal("00", Close(ili, file));
-            Assert.Equal(new[] { "FIRST     ", "SECOND    " }, File.ReadAllLines(path));
+            Assert.Equal(lines, File.ReadAllLines(path));
             Assert.Equal("00", Open(ili, file, OpenInput));
-            Assert.Equal("00", ReadNext(ili, file));
-            Assert.Equal("FIRST     ", Record(file));
-            Assert.Equal("00", ReadNext(ili, file));
-            Assert.Equal("SECOND    ", Record(file));
+            foreach (string text in texts)
+            {
+                Assert.Equal("00", ReadNext(ili, file));
+                Assert.Equal(text.PadRight(file.fm1record.Length), Record(file));
+            }
             Assert.Equal("10", ReadNext(ili, file));
             Assert.Equal("00", Close(ili, file));
             File.Delete(path);
@@ -237,19 +245,7 @@ namespace Pelvitia.COBOL.Tests
             ILI ili = ProgramControlTests.EnterProgram();
             string path = TempFile();
             FMB1cm file = Declare(ili, 0x40, Sequential, 6, name(path), assign: 3);
-            Assert.Equal("00", Open(ili, file, OpenOutput));
-            Assert.Equal("00", Write(ili, file, "ONE"));
-            Assert.Equal("00", Write(ili, file, "TWO"));
-            Assert.Equal("00", Close(ili, file));
-            Assert.Equal(new[] { "REC:ONE   ", "REC:TWO   " }, File.ReadAllLines(path));
-            Assert.Equal("00", Open(ili, file, OpenInput));
-            Assert.Equal("00", ReadNext(ili, file));
-            Assert.Equal("ONE   ", Record(file));
-            Assert.Equal("00", ReadNext(ili, file));
-            Assert.Equal("TWO   ", Record(file));
-            Assert.Equal("10", ReadNext(ili, file));
-            Assert.Equal("00", Close(ili, file));
-            File.Delete(path);
+            WritesAndReadsBack(ili, file, path, new[] { "ONE", "TWO" }, new[] { "REC:ONE   ", "REC:TWO   " });
         }
 
         // RELATIVE KEY: a 4-byte big-endian binary item of 4 digits, set back on READ NEXT.
