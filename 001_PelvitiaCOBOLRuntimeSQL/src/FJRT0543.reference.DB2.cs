@@ -70,7 +70,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
 						if(appDomain.asOdbcIFName == null )
 						{
 							mcMsgPara  = COBOLMessage.JMP1MESS(zaili.ILILIAA.LIAPCBA, COBOLMessage.RTS0371_S_ENVIRONMENTVALUE_ERROR, 0, null, "@ODBC_Inf");
-							Abend.JMP1ABND(zaili.ILILIAA.LIAPCBA, COBOLMessage.RTS0370_S_POOLS_MEMORY_ERROR, mcMsgPara);
+							Abend.JMP1ABND(zaili.ILILIAA.LIAPCBA, COBOLMessage.RTS0371_S_ENVIRONMENTVALUE_ERROR, mcMsgPara);
 						}
 
 						// A result of -3 is fatal. Any other non-positive result, or a value
@@ -320,7 +320,21 @@ namespace Pelvitia.COBOL.Runtime.SQL
 						sqlCnn = (SqlCnn) sqlBaseInfo.atsSqlCnns[hashtableEnum.Key];
 						if(sqlCnn != null)
 						{
-							sqlCnn.atsSqlUnits.Remove(sqlUnit.atsOdbcHstmt);
+							if(appDomain.asCnnScope          == "APPLICATION_DOMAIN")
+							{
+								DynamicLock.JMP1DSYC(zaili.ILILIAA.LIAPCBA , 5, ref sqlCnn.atsDynamicLock);
+							}
+							try
+							{
+								sqlCnn.atsSqlUnits.Remove(sqlUnit.atsOdbcHstmt);
+							}
+							finally
+							{
+								if(appDomain.asCnnScope          == "APPLICATION_DOMAIN")
+								{
+									DynamicLock.JMP1DSYC(zaili.ILILIAA.LIAPCBA , 7, ref sqlCnn.atsDynamicLock);
+								}
+							}
 						}
 					}
 					// Cleared after the loop, because removing entries while the enumerator is
