@@ -233,6 +233,8 @@ namespace Pelvitia.COBOL.Runtime.SQL
 								SQLAssist.yerrmsg(zarcb, ref zaSqlBlock, H1RETURN, 0, false ,sqlCnnNew.atsOdbcHdbc, IntPtr.Zero);
 								if( H1RETURN  < 0)
 								{
+									Win32.SQLFreeConnect( sqlCnnNew.atsOdbcHdbc );
+									sqlCnnNew.atsDisconnectFlag = true;
 									return -1;
 								}
 							}
