@@ -143,7 +143,7 @@ namespace Pelvitia.COBOL.Tests
                 new SqlSUHostVar(Tipb(TIPBCOBOLDataType.COBOLPackedDecimal, 7, 2), amount),
                 new SqlSUHostVar((uint)TIPBCOBOLDataType.COBOLBinary, nullFlag),
             };
-            var rows = new[] { (1, "APPLE", new byte[] { 0x00, 0x12, 0x34, 0x5C }), (2, "PEAR", new byte[] { 0x00, 0x00, 0x99, 0x9D }), (3, "PLUM", new byte[] { 0x00, 0x00, 0x10, 0x0C }) };
+            var rows = new[] { (1, "APPLE", new byte[] { 0x00, 0x12, 0x34, 0x5C }), (2, "PEAR", new byte[] { 0x00, 0x00, 0x99, 0x9D }), (3, "PLUM", new byte[] { 0x00, 0x00, 0x10, 0x0C }), (4, "FIG", new byte[] { 0x00, 0x00, 0x50, 0x0F }) };
             foreach (var (key, text, packed) in rows)
             {
                 BitConverter.GetBytes(key).CopyTo(id.Block, 0);
@@ -168,7 +168,8 @@ namespace Pelvitia.COBOL.Tests
             BitConverter.GetBytes(3).CopyTo(id.Block, 0);
             Ok(Sql(MULTIBLOCK_FUNC.MC_SQLF_EXECUTE, "DELETE FROM pelvitia_items WHERE id = ?", new[] { In(1) }, items));
             Sql(MULTIBLOCK_FUNC.MC_SQLF_COMMIT);
-            Assert.Equal("1 APPLE 123.45|2 PEACH -9.99", Psql("SELECT string_agg(id || ' ' || trim(name) || ' ' || amount, '|' ORDER BY id) FROM pelvitia_items"));
+            // FIG's amount is unsigned (sign F) and reads as positive.
+            Assert.Equal("1 APPLE 123.45|2 PEACH -9.99|4 FIG 5.00", Psql("SELECT string_agg(id || ' ' || trim(name) || ' ' || amount, '|' ORDER BY id) FROM pelvitia_items"));
 
             // SELECT INTO the same items.
             BitConverter.GetBytes(2).CopyTo(id.Block, 0);

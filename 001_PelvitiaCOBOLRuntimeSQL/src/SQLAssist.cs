@@ -3120,7 +3120,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
         {
             // A packed field of n digits holds one digit per half-byte plus a final sign
             // half-byte, in n / 2 + 1 bytes. The sign is the low half of byte n / 2: 0x0D gives
-            // '-', 0x0C gives '+', and any other sign returns -1.
+            // '-', 0x0C or 0x0F gives '+', and any other sign returns -1.
             byte swp_s;
             /*
              *　出力バッファポインタ初期化
@@ -3140,7 +3140,7 @@ namespace Pelvitia.COBOL.Runtime.SQL
                 zaodbcval[iftzi] = (byte)'-';
                 ++iftzi;
             }
-            else if (swp_s == 0x0C)
+            else if (swp_s == 0x0C || swp_s == 0x0F)
             {
                 zaodbcval[iftzi] = (byte)'+';
                 ++iftzi;
