@@ -1186,7 +1186,7 @@ namespace Pelvitia.COBOL.Runtime.Nucleus
             short ZW091VLE;
             // Counts leading '0's in the left-aligned digits; this is later shifted to an index
             // into the right-aligned string.
-            for (ZW091VLE = 0; ZW091VLE <= ZW086VLE && ZW083VLE[ZW091VLE] == 48; ZW091VLE++)
+            for (ZW091VLE = 0; ZW091VLE < ZW086VLE && ZW083VLE[ZW091VLE] == 48; ZW091VLE++)
             {                       // omit zero
             }
             short ZW088VLE;
