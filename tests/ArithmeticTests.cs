@@ -233,6 +233,10 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal(12345, BitConverter.ToInt32(binary, 0));
             Assert.Equal(0, FloatConvert.JMP2IFEF(ili, new COBOLData(BitConverter.GetBytes(-0.5), 0, 8), 8u, new COBOLData(external, 0, 11), externalInfo));
             Assert.Equal("-500.00E-03", Ascii(external));
+            // +001.25E-99 with two decimal places is scaled by 10**-101 into a Double.
+            var tiny = new byte[8];
+            Assert.Equal(0, FloatConvert.JMP2EFIF(ili, new COBOLData(Ascii("+001.25E-99"), 0, 11), externalInfo, new COBOLData(tiny, 0, 8), 8u));
+            Assert.Equal(1.25, BitConverter.ToDouble(tiny, 0) * 1e99, 12);
             // Infinity has no external form: status 16.
             Assert.Equal(16, FloatConvert.JMP2IFEF(ili, new COBOLData(BitConverter.GetBytes(double.PositiveInfinity), 0, 8), 8u, new COBOLData(external, 0, 11), externalInfo));
         }

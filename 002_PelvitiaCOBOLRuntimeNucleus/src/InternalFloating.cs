@@ -923,9 +923,9 @@ namespace Pelvitia.COBOL.Runtime.Nucleus
                     {
                         zcfltwrk = zcfltwrk * ZCFLTTBL[zcpntci % 10 - 1];
                     }
-                    if (zcpntci / 10 != 0)
+                    if (zcpntci % 100 / 10 != 0)
                     {
-                        zcfltwrk = zcfltwrk * ZCPWTB10[zcpntci / 10 - 1];
+                        zcfltwrk = zcfltwrk * ZCPWTB10[zcpntci % 100 / 10 - 1];
                     }
                     if (zcpntci / 100 != 0)
                     {
@@ -940,9 +940,9 @@ namespace Pelvitia.COBOL.Runtime.Nucleus
                     {
                         zcfltwrk = zcfltwrk / ZCFLTTBL[-zcpntci % 10 - 1];
                     }
-                    if (-zcpntci / 10 != 0)
+                    if (-zcpntci % 100 / 10 != 0)
                     {
-                        zcfltwrk = zcfltwrk / ZCPWTB10[-zcpntci / 10 - 1];
+                        zcfltwrk = zcfltwrk / ZCPWTB10[-zcpntci % 100 / 10 - 1];
                     }
                     if (-zcpntci / 100 != 0)
                     {
