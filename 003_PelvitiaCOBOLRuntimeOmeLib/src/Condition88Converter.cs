@@ -52,14 +52,14 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 					BCOMPD2 = (byte)'{';
 				}else if(BCOMPD2=='P'){
 					BCOMPD2 = (byte)'}';
-				}else{
+				}else if(BCOMPD2 > (byte)'P'){
 					BCOMPD2 -= (byte)0x07;
 				}
 			}else{
 				// In this direction, bytes up to 'I' pass through unchanged.
 				if(BCOMPD2 > (byte)'I')
 				{
-					if(BCOMPD2 >= (byte)'R')
+					if(BCOMPD2 > (byte)'R')
 					{
 						if(BCOMPD2 == (byte)'{')
 						{
