@@ -38,6 +38,7 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 			// hold the exponent.
 			byte[] wrkBlock = System.BitConverter.GetBytes(ans) ;
 			int len = OPD1_L ;
+			if (len > 4) Array.Resize(ref wrkBlock, 8) ;
 				
 			// Each case writes image bytes 0 to len-1 in order, advancing OPD1_OFS locally; the
 			// caller's offset is a value parameter and does not move.
