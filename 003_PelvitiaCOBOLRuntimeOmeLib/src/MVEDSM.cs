@@ -443,7 +443,7 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 		{
 			if( blZoneFlag == true )
 			{
-				int zeroCheck = 0b00001111 | btZeroCheck ;
+				int zeroCheck = 0b00001111 & btZeroCheck ;
 				return zeroCheck == 0 ? false : true ;
 			}
 			else
