@@ -38,6 +38,9 @@ namespace Pelvitia.COBOL.Tests
             Assert.Equal("00000C", Hex(result));
             PackedAdder.ADDP_CobCob(Hex("00005C"), 0, 3, 3, Hex("7D"), 0, 1, 1, result, 0, 3, 5, 3, true, true);
             Assert.Equal("00002F", Hex(result));
+            // S9(19) COMP-3 10**18 minus 1 into S9(5) COMP-3: the operand's high word counts.
+            PackedAdder.ADDP_CobCob(Hex("1000000000000000000C"), 0, 10, 10, Hex("1C"), 0, 1, 1, result, 0, 3, 5, 3, false, false);
+            Assert.Equal("99999C", Hex(result));
         }
 
         [Fact]

@@ -283,7 +283,13 @@ public sealed class PackedAdder
             CSOP3_VALH = OP3_VALL>>4;                                                   //オペランド３値
 
 
-            resultArray = ADDP8(CSOP2_VALL, CSOP2_VALH, CSOP3_VALL, CSOP3_VALH);
+            if ((OP2_VALH | OP3_VALH) != 0) {
+                // An operand wider than eight bytes needs its high word for the magnitude.
+                resultArray = ADDP16(CSOP2_VALL, OP2_VALH>>4, (OP2_VALH<<60) | CSOP2_VALH,
+                                     CSOP3_VALL, OP3_VALH>>4, (OP3_VALH<<60) | CSOP3_VALH);
+            } else {
+                resultArray = ADDP8(CSOP2_VALL, CSOP2_VALH, CSOP3_VALL, CSOP3_VALH);
+            }
 
             CSOPD_SNF = resultArray[0];
             CSOP1_VALL =resultArray[2];
