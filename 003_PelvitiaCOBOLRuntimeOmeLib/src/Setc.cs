@@ -151,38 +151,38 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
             }
             //[Binary]指定時：オーバーフローチェック
             //[PACKED-DECIMAL]指定時：解釈結果又は元の値が0の場合
-            if (OPD1d > (decimal)0)
+            if (OPD1d != (decimal)0)
             {
-                // Only positive values are checked against the signed binary limits for 1-, 2-, 4-
-                // and 8-byte fields, e.g. 200 into a 1-byte field exceeds 127 and is reported.
+                // The scaled stored integer is checked against the signed binary limits for 1-, 2-,
+                // 4- and 8-byte fields, e.g. 200 into a 1-byte field exceeds 127 and is reported.
                 // Length 3 and other lengths skip this check.
                 switch (OPD0_L)
                 {
                     case 3://signed decimal, 3byte
                         break;
                     case 1://signed binary, 1byte
-                        if (OPD1d >= 128)
+                        if (OPD1abs >= 128 || OPD1abs < -128)
                         {
                             InlineMessage.JMP1OMES(ErrorMessageNo, ErrorMessageFg, null);
                             return;
                         }
                         break;
                     case 2://signed binary, 2byte
-                        if (OPD1d >= 32768)
+                        if (OPD1abs >= 32768 || OPD1abs < -32768)
                         {
                             InlineMessage.JMP1OMES(ErrorMessageNo, ErrorMessageFg, null);
                             return;
                         }
                         break;
                     case 4://signed binary, 4byte
-                        if (OPD1d >= 2147483648)
+                        if (OPD1abs >= 2147483648 || OPD1abs < -2147483648)
                         {
                             InlineMessage.JMP1OMES(ErrorMessageNo, ErrorMessageFg, null);
                             return;
                         }
                         break;
                     case 8://signed binary, 8byte
-                        if (OPD1d >= 9223372036854775808)
+                        if (OPD1abs >= 9223372036854775808 || OPD1abs < -9223372036854775808)
                         {
                             InlineMessage.JMP1OMES(ErrorMessageNo, ErrorMessageFg, null);
                             return;
@@ -248,7 +248,7 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
                 //コピー先部分から
                 //コピー元部分の次の桁から終りまで
                 //0を埋める
-                int start = OPD0_OFS + temp.Length + 1;
+                int start = OPD0_OFS + temp.Length;
                 // The zero fill runs from start up to end, which is the end of the field at
                 // OPD0_OFS + OPD0_L.
                 int end = OPD0_OFS + OPD0_L;
