@@ -157,7 +157,7 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
                 }
                 iRet = sTable64K.Add(COBBytes, iOffset);
             }
-            else if (type <= ePtrType.Size1M)
+            else if (type == ePtrType.Size1M)
             {   //1M
                 if (sTable1M == null)
                 {
@@ -167,12 +167,12 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
                 }
                 iRet = sTable1M.Add(COBBytes, iOffset);
             }
-            else if (type <= ePtrType.Size16M)
+            else if (type == ePtrType.Size16M)
             {   //16M
                 if (sTable16M == null)
                 {
-                    // 7 and 6 give 2 hPointerTables of 64 slots, with 24 offset bits.
-                    sTable16M = new Table(0x80000000u, 7, 6, 24);
+                    // 6 and 6 give 1 hPointerTable of 64 slots, with 24 offset bits.
+                    sTable16M = new Table(0x80000000u, 6, 6, 24);
                 }
                 iRet = sTable16M.Add(COBBytes, iOffset);
             }
@@ -619,6 +619,10 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 				        // builds table 0 in place.
 				        if( this.sTable[this.sNextIndex] != null )
                         {
+					        if( this.roTableMax <= this.sNextIndex + 1 )
+					        {	/* Out of memory */
+					            return 0;
+					        }
 					        this.sNextIndex++;
                         }
 
@@ -640,11 +644,11 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 			        this.sTable[iIdx1].SetAlloc( uitemp, COBBytes );
 		        }
 
-		        if( uitemp >= this.rohPointerTableMax && this.sTable[iIdx1].IsTableFull() )
+		        if( this.sTable[iIdx1].IsTableFull() )
                 {	//テーブルが一杯の場合は解放済みの要素を回収する
-                    for (uint idx = 0; idx < this.sNextIndex; idx++)
+                    for (uint idx = 0; idx <= this.sNextIndex; idx++)
                     {
-                        this.sTable[iIdx1].CollectDead();
+                        this.sTable[idx].CollectDead();
                     }
                 }
 
