@@ -335,6 +335,10 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl {
                     continue;
                 }
                 if (blinquote == true) {
+                    if (iwk == idatlen - 1 && iwk >= istart) {
+                        string swkstr = zaindata.Remove(0, istart);
+                        sarrlist.Add(swkstr);
+                    }
                     continue;
                 }
                 // The token runs from istart up to, but not including, this separator. The inner
@@ -593,7 +597,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl {
                     // The value runs to the end of the line or text and trailing spaces are cut
                     // off; surrounding quotes are kept, unlike in the table loader.
                     ilenvar = string_len(xseek, ibuflen - xseek, s);
-                    for (; s[xseek + ilenvar - 1] == ' '; ilenvar--) { }
+                    for (; ilenvar > 0 && s[xseek + ilenvar - 1] == ' '; ilenvar--) { }
                     int ilenset = ilenvar;
                     zavalue = s.Remove(xseek + ilenset, s.Length - (xseek + ilenset));
                     zavalue = zavalue.Remove(0, xseek);
@@ -1368,7 +1372,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl {
                 while (ide.MoveNext()) {
                     DataBuf = (string)ide.Value;
                     if (zapcbadr.PCBBDLQT == true) {
-                        if (DataBuf != null) {
+                        if (DataBuf != null && DataBuf.Length > 0) {
                             if (
                                 DataBuf[0] == '\"' && DataBuf[DataBuf.Length - 1] == '\"' ||
                                 DataBuf[0] == '\'' && DataBuf[DataBuf.Length - 1] == '\''
@@ -1392,7 +1396,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl {
                 while (ide.MoveNext()) {
                     DataBuf = (string)ide.Value;
                     if (zapcbadr.PCBBDLQT == true) {
-                        if (DataBuf != null) {
+                        if (DataBuf != null && DataBuf.Length > 0) {
                             if (
                                 DataBuf[0] == '\"' && DataBuf[DataBuf.Length - 1] == '\"' ||
                                 DataBuf[0] == '\'' && DataBuf[DataBuf.Length - 1] == '\''
@@ -1523,7 +1527,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl {
 
             if (zasection == RVENTRY) {
                 svalue = GetEnvVal(zapcb, zakey, zasection);
-                if (svalue != null) {
+                if (svalue != null && svalue.Length > 0) {
                     if (svalue[0] == '"' && svalue[svalue.Length - 1] == '"') {
                         svalue = svalue.Remove(svalue.Length - 1, 1);
                         svalue = svalue.Remove(0, 1);
