@@ -340,9 +340,10 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 							EventLog.WriteEntry("NetCOBOL for .NET", si_outmsg, EventLogType , zamsgno);
 						}else{
 							try{
-								EventLog  MylocEventLog = new EventLog("Application", zapcbadr.PCBWEVMN , "NetCOBOL for .NET" );
+								using(EventLog  MylocEventLog = new EventLog("Application", zapcbadr.PCBWEVMN , "NetCOBOL for .NET" )){
 								MylocEventLog.WriteEntry( si_outmsg, EventLogType , zamsgno );
 								MylocEventLog.Close() ;
+								}
 							}catch (Exception e){
 								// When writing with the named source fails, message 89 reports the
 								// source name and the original number through the default source,
@@ -544,7 +545,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
 			string			outfile;
 
 			outfile = zafilename; 
-			if(outfile[0] != '\\' && outfile[1] != ':') {
+			if(outfile.Length == 0 || (outfile[0] != '\\' && (outfile.Length < 2 || outfile[1] != ':'))) {
 				if(zapcb.PCBWBASED != null) {
 					outfile = zapcb.PCBWBASED + zafilename;
 				} else {
