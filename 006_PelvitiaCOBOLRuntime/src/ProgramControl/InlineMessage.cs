@@ -2,7 +2,8 @@
  * Issues inline trace messages for PERFORM start, PERFORM end, GO TO and EXIT PROGRAM, as well as
  * operator console messages, all through COBOLMessage.JMP1MESS. The flag word carries an option
  * byte in its low eight bits and, for inline messages, the count of supplied texts in its top
- * sixteen bits. Each inline message kind accepts one count and maps to one message number. When
+ * sixteen bits. Each inline message kind accepts its own text count (GO TO accepts one or two)
+ * and maps to one message number. When
  * the ZCABEND bit is set, the formatted message is also passed to Abend.JMP1ABND after output.
  */
 using System;
@@ -127,7 +128,7 @@ namespace Pelvitia.COBOL.Runtime.ProgramControl
             {
                 lwmnum = 350;
             }
-            else if ((zaimesno == ZCMSG003) && (lwcflno == 0x01))
+            else if ((zaimesno == ZCMSG003) && ((lwcflno == 0x01) || (lwcflno == 0x02)))
             {
                 lwmnum = 221;
             }
