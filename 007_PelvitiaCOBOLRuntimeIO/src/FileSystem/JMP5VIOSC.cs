@@ -599,6 +599,10 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                                 wk_flnmad = zafmb1ref.fm1fwa.fwaflid;
                                 //Analyze the file name.
                                 wk_rtncode = yschcnm(wk_flnmad, (short)(wk_flnmad.Length), 1);
+                                if (wk_rtncode < 0)
+                                {
+                                    wk_rtncode = wk_flnmad.Length;
+                                }
 
                                 //Get the file name.
                                 wk_flnmad = wk_flnmad.Substring(0, (int)wk_rtncode);
@@ -619,11 +623,15 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                             case 3:
                             case 4:
                                 // Same name extraction as case 1, but the result is left as the
-                                // comma index found by yschcnm.
+                                // comma index found by yschcnm, or the name length without a comma.
                                 wk_flnmad = zafmb1ref.fm1fwa.fwaflid;
 
                                 //Analyze the file name.
                                 wk_rtncode = yschcnm(wk_flnmad, (short)(wk_flnmad.Length), 1);
+                                if (wk_rtncode < 0)
+                                {
+                                    wk_rtncode = wk_flnmad.Length;
+                                }
 
                                 //Get the file name.
                                 wk_flnmad = wk_flnmad.Substring(0, (int)wk_rtncode);
@@ -1041,6 +1049,10 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                 // The setting may carry extra fields after a comma. Only the text before the first
                 // comma outside quotes is kept. For example, "data.txt,KSDS" gives "data.txt".
                 wk_fllenad = (int)yschcnm(wk_flnmad, (short)(wk_flnmad.Length), 1);
+                if (wk_fllenad < 0)
+                {
+                    wk_fllenad = wk_flnmad.Length;
+                }
 
                 //Get the file name.
                 wk_flnmad = wk_flnmad.Substring(0, wk_fllenad);
