@@ -13,6 +13,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Security;
+using System.Text;
 using Pelvitia.COBOL.Runtime.IO.RecordFile;
 namespace Pelvitia.COBOL.Runtime.IO.FileSystem
 {
@@ -35,6 +36,20 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
             String lpKeyName,
             String lpDefault,
             String lpReturnedString,
+            UInt32 nSize,
+            String lpFileName);
+
+        /// <summary>
+        /// Same as the String form, but the value is copied into a buffer that the caller reads
+        /// back.
+        /// </summary>
+        [DllImport("kernel32.dll", CharSet=CharSet.Unicode)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern UInt32 GetPrivateProfileString(
+            String lpAppName,
+            String lpKeyName,
+            String lpDefault,
+            StringBuilder lpReturnedString,
             UInt32 nSize,
             String lpFileName);
 
@@ -138,7 +153,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                 // handler.
                 zsacbxa.axcerror = zsacbxa.axrbacbx.axcerror;
             }
-            if (w >= 0)
+            if (w >= 0 && zsacbxa.axrbacbx == null)
             {
                 zsacbxa.axcerror = 0;
             }
@@ -522,9 +537,10 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                     return -1;
                 }//if (!wINF.Exists)
                 string wEXFH = new string(' ', wNAME_LNTH);
+                StringBuilder wEXFHB = new StringBuilder(wNAME_LNTH);
                 // The EXFH section must give an @CBR_EXFH_API entry-point name. An empty result
                 // records code 141 "LOAD-EXFH".
-                if (GetPrivateProfileString("EXFH","@CBR_EXFH_API","", wEXFH, wNAME_LNTH, wINF.FullName) == 0)
+                if (GetPrivateProfileString("EXFH","@CBR_EXFH_API","", wEXFHB, wNAME_LNTH, wINF.FullName) == 0)
                 {
                     zaacbxa.axrfmba.fm1intfs = 141;
                     zaacbxa.axrfmba.fm1insch = "LOAD-EXFH ";
@@ -534,15 +550,21 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                     zaacbxa.axrfmba.fm1sttu2 |= 0x01;
                     return -1;
                 }//if (GetPrivateProfileString("EXFH","@CBR_EXFH_API","",
+                wEXFH = wEXFHB.ToString();
                 string wEXFHD = new string(' ', wNAME_LNTH);
                 wEXFHD = wEXFH + wFILE_EXTN;
+                StringBuilder wEXFHDB = new StringBuilder(wNAME_LNTH);
                 // The library name comes from @CBR_EXFH_LOAD and defaults to the API name plus
                 // ".dll", so API name FH gives FH.dll.
-                if (GetPrivateProfileString("EXFH", "@CBR_EXFH_LOAD", wEXFHD, wEXFHD, wNAME_LNTH, wINF.FullName) == 0)
+                if (GetPrivateProfileString("EXFH", "@CBR_EXFH_LOAD", wEXFHD, wEXFHDB, wNAME_LNTH, wINF.FullName) == 0)
                 {
                     wEXFHD = wEXFH + wFILE_EXTN;
 
                 }//if (GetPrivateProfileString("EXFH",
+                else
+                {
+                    wEXFHD = wEXFHDB.ToString();
+                }
                 wSYSFH.m_exfhapi = wEXFH;
                 wSYSFH.m_exfhdll = wEXFHD;
             }
@@ -1227,7 +1249,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
             // go through JMP5VIOS code 36.
             if (eRC == 0)
             {
-                zarplx.rxrsyscl = 32;
+                zarplx.rxcsyscl = 32;
 
                 result = (int)0;
                 if (zarplx.rxracbxa.axratrb[0] == 'R')
