@@ -906,7 +906,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			{
 				altAcbs = new ACBX[this.fk2altkn];
 				altIndex = 1;
-				for (; altIndex <= this.fk2altkn && !closeFailed; altIndex++ )
+				for (; altIndex <= this.fk2altkn; altIndex++ )
 				{
 					altAcbs[altIndex - 1] = this.fm1fwa.fwaacbx[altIndex];
 				}
