@@ -1187,6 +1187,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				            {
 					            // A failed seek is stored as code 32533 with the Win32 error in
 					            // rxcrmern, which yioerr reports as a permanent I/O error.
+					            zahigh = -1;
 					            zaseekrt = SetFilePointer( fm1fwa.fwaacbx[0].axcfldes, -1, out zahigh, FILE_CURRENT);
 					            if (zaseekrt == UInt32.MaxValue && (errcode = Marshal.GetLastWin32Error()) != NO_ERROR)
 					            {
@@ -1361,6 +1362,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 			        {
 				        // A failed seek is reported as code 32533 with the Win32 error, the same
 				        // way as a failed read.
+				        offset = -1;
 				        zaseekrt = SetFilePointer( fm1fwa.fwaacbx[0].axcfldes, -2, out offset, FILE_CURRENT);
 				        if (zaseekrt == UInt32.MaxValue && (errcode = Marshal.GetLastWin32Error()) != NO_ERROR)
 				        {
