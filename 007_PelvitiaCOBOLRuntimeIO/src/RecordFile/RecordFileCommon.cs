@@ -1028,7 +1028,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				{
 					zagetenv = 0x0000;
 					zavwa1.vw6fmacc |= ZCVSBKSZ;
-					zagetenv = Convert.ToInt32(zagetstr);
+					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv >= 0 && zagetenv <= 65489)
 					{
 						zavwa1.vw6fmsbk = (uint)zagetenv;
@@ -1044,7 +1044,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				{
 					zagetenv = 0x0000;
 					zavwa1.vw6fmacc |= ZCVRBKSZ;
-					zagetenv = Convert.ToInt32(zagetstr);
+					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv >= 0 && zagetenv <= 65489)
 					{
 						zavwa1.vw6fmrbk = (uint)zagetenv;
@@ -1060,7 +1060,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				if (zagetstr != null)
 				{
 					zagetenv = 0x0000;
-					zagetenv = Convert.ToInt32(zagetstr);
+					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv < 256 || zagetenv > 65489)
 					{
 						zagetenv = 0x0000;
@@ -1072,7 +1072,7 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				if (zagetstr != null)
 				{
 					zagetenv = 0x0000;
-					zagetenv = Convert.ToInt32(zagetstr);
+					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv < 32 || zagetenv > 576)
 					{
 						zagetenv = 0x0000;
@@ -2202,7 +2202,8 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 							for (zadicnt = 0; zadicnt <= 3; zadicnt++)
 							{
 
-								if (RecordFileCommon.ZCBSAM[zadicnt] != zaacbxa.a_flnm[zadacbn + 1 + zadicnt])
+								if (zadacbn + 1 + zadicnt >= zaacbxa.axcflnml
+									|| RecordFileCommon.ZCBSAM[zadicnt] != zaacbxa.a_flnm[zadacbn + 1 + zadicnt])
 								{
 									zadrtcod = RecordFileCommon.ZCVNOERR;
 									return (zadrtcod);
