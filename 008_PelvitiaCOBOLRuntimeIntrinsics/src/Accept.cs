@@ -236,18 +236,20 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
             {
                 switch (zas.Block[zas.Offset + zak])
                 {
-                    // A "CR" or "DB" pair returns 1. A lone C or D falls through to the final
-                    // scan, which also returns 1.
+                    // A "CR" or "DB" pair marks the value negative and is stripped. A lone C or D
+                    // falls through to the final scan, which returns 1.
                     case Code_C:
                         if (zak < zalen - 1 && zas.Block[zas.Offset + zak + 1] == Code_R)
                         {
-                            return 1;
+                            zaneg = 1;
+                            zak = zak + 2;
                         }
                         break;
                     case Code_D:
                         if (zak < zalen - 1 && zas.Block[zas.Offset + zak + 1] == Code_B)
                         {
-                            return 1;
+                            zaneg = 1;
+                            zak = zak + 2;
                         }
                         break;
                     case Code_MNS:
