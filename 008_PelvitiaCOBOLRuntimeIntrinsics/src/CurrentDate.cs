@@ -33,7 +33,7 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 			
 			//時間
 			DateTime dat = DateTime.Now; //実行時間
-			DateTime cmpdat = DateTime.UtcNow; //UTC時間
+			DateTime cmpdat = dat.ToUniversalTime(); //UTC時間
 			
 			//時間操作
 			int nrmin = dat.Hour * 60 + dat.Minute; //実行時間を分単位に変換
