@@ -523,7 +523,8 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction {
                        fixbuf zas,
                        out double zaf) {
       int b, d;
-      fixbuf n = zas;
+      fixbuf n = new fixbuf();
+      fixbuf.Copy(zas, n);
       d = (int)(n.b[ZCXSIZE - 1] & 0x8000u); /* Sign bit of the top word */
       if (d != 0)
         FixedPoint.JMP8NEGX(zarcb, n);
