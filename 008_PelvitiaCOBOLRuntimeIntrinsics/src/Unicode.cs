@@ -182,7 +182,7 @@ namespace Pelvitia.COBOL.Runtime.IntrinsicFunction
 
                 // The blanks are written back directly after the converted text, with
                 // Buffer.ByteLength giving two bytes per char.
-                ByteBlock.Copy(zaoutdatBlock, zaoutdatOffset + tmpLen, blankchar, 0, System.Buffer.ByteLength(blankchar));
+                ByteBlock.Copy(zaoutdatBlock, zaoutdatOffset + tmpLen, blankchar, 0, Math.Min(System.Buffer.ByteLength(blankchar), zaoutlen - tmpLen));
                 return;
             }
 
