@@ -72,8 +72,12 @@ namespace CobManagedSvcs
 					// then the fully qualified name from a partial-name load is used to ask again.
 					if(!strAssemblyName.Equals(TempAssemblyName.Name))
 					{
-						AssemblyName pAssemblyName = Assembly.LoadWithPartialName(strAssemblyName).GetName();
-						pbstrPath = pTypeResolutionService.GetPathOfAssembly(pAssemblyName);
+						Assembly pPartialAssembly = Assembly.LoadWithPartialName(strAssemblyName);
+						if(pPartialAssembly != null)
+						{
+							AssemblyName pAssemblyName = pPartialAssembly.GetName();
+							pbstrPath = pTypeResolutionService.GetPathOfAssembly(pAssemblyName);
+						}
 					}
 				}
 
