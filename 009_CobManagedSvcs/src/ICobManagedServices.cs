@@ -140,8 +140,9 @@ namespace CobManagedSvcs
 		{
 			// Assemblies loaded from bytes have an empty Location, which is why a second attempt
 			// is made from the output directory.
-			Assembly ComAssembly = Assembly.Load(name);
-			if(ComAssembly.Location.Length != 0)
+			Assembly ComAssembly = null;
+			try { ComAssembly = Assembly.Load(name); } catch (FileNotFoundException) { }
+			if(ComAssembly != null && ComAssembly.Location.Length != 0)
 				return ComAssembly.Location;
 			// Falls back to a wrapper already generated beside the output, named after the
 			// assembly, for example "Foo" becomes "Foo.dll" in that folder.
