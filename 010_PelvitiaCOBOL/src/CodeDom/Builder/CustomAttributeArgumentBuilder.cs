@@ -238,7 +238,7 @@ namespace Pelvitia.COBOL.CodeDom.Builder
             CodePrimitiveExpression expression = new CodePrimitiveExpression();
             // Fixed-point literals are also turned into double, so decimal digits beyond double
             // precision are lost.
-            expression.Value = (double.Parse(codeCell.StringValue));
+            expression.Value = (double.Parse(codeCell.StringValue, System.Globalization.CultureInfo.InvariantCulture));
             return expression;
         }
 
