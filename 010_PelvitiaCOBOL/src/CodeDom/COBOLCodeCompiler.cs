@@ -398,6 +398,7 @@ namespace Pelvitia.COBOL.CodeDom
 			// registered.
 			object obj = (productKey != null)
 				? productKey.GetValue("Product_Directory") : null;
+			productKey?.Close();
 			
 			if (!(obj is string)) {
 				throw CodeDomException.CreateWithResourceMessage(
