@@ -57,8 +57,10 @@ namespace Pelvitia.COBOL.CodeDom
 
 			//----
 			CodeCompileUnit result;
+			this.source = null;
 			// ParsingException and CodeDomException are passed to the caller. Any other exception
-			// does not fail the call: the result becomes a snippet unit that holds the raw text.
+			// raised after the source was read does not fail the call: the result becomes a snippet
+			// unit that holds the raw text.
 			try {
 				result = this.BuildCodeDomImpl(this.ParseSourceImpl(reader));
 			}
@@ -69,6 +71,8 @@ namespace Pelvitia.COBOL.CodeDom
 				throw ex;
 			}
 			catch (Exception) {
+				if (this.source == null)
+					throw;
 				// this.source is filled by CreateSourceReaderImpl, so the snippet holds the whole
 				// text read from the reader. Tooling then still gets the source back unchanged
 				// when building the model fails.
