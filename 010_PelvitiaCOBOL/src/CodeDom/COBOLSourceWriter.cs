@@ -550,7 +550,7 @@ namespace Pelvitia.COBOL.CodeDom
 			int length = text.Length;
 
 			//-- go to next-line if the current line is comment or the remained characters don't fit in this line
-			if (comment || this.columnWidth < this.column + length)
+			if (comment || (!this.IsLineHead && this.columnWidth < this.column + length))
 				this.WriteThroughNewLine();
 
 			//-- write a line-head
@@ -637,7 +637,7 @@ namespace Pelvitia.COBOL.CodeDom
 				length += 3;
 
 			//-- Writes a new line when the specified comment isn't not fitted in this line
-			if (this.columnWidth < this.column + length)
+			if (!this.IsLineHead && this.columnWidth < this.column + length)
 				this.WriteThroughNewLine();
 
 			//-- print comment-mark
