@@ -743,6 +743,8 @@ namespace Pelvitia.COBOL.CodeDom
 			ArrayList methods, object[] paramTypes, bool staticMethod )
 		{
 			int cntMethod = methods.Count;
+			if ( cntMethod == 0 )
+				return null;
 			// The default binder works only on reflection objects. If any candidate is a CodeDom
 			// method, or any argument type is a model type, the result is null and no overload is
 			// chosen.
