@@ -71,7 +71,7 @@ namespace Pelvitia.COBOL.CodeDom.Generator
 			context.UnindentAreaB();
 			context.WriteLineFromAreaB("ELSE");
 			context.IndentAreaB();
-			context.Write("SET ");
+			context.WriteFromAreaB("SET ");
 			resultHolder.GenerateLValue(context);
 			context.Write(" TO ");
 			context.WriteLine("B\"0\"");
