@@ -49,6 +49,13 @@ namespace Pelvitia.COBOL.Tests
         }
 
         [Fact]
+        public void ParsesClassAfterCopyStatement()
+        {
+            CodeCompileUnit unit = Parse(new COBOLCodeProvider(), "       COPY XYZ.\n" + HelloClass);
+            Assert.Equal("HELLO", unit.Namespaces[0].Types[0].Name);
+        }
+
+        [Fact]
         public void RegeneratesParsedClassWithItsBody()
         {
             var provider = new COBOLCodeProvider();

@@ -267,14 +267,14 @@ namespace Pelvitia.COBOL.Parser
 		/// </summary>
 		public CodeCell Parse()
 		{
-			// Get 1st token.
-			TokenKind tokenKind = this.GetNextToken();
-
 			// Create root cell.
 			CodeCell rootCell = this.CreateRootCellImpl();
 			// The context cell must exist before any position is copied, because every copied
 			// start position records the current context.
 			this.currentContextCell = this.CreateInitialCodeContextImpl(rootCell);
+
+			// Get 1st token.
+			TokenKind tokenKind = this.GetNextToken();
 
 			// Store 1st token information into root cell
 			this.CopyCurrentStartPositionTo(rootCell);
@@ -714,6 +714,9 @@ namespace Pelvitia.COBOL.Parser
 				default:
 					throw new ArgumentOutOfRangeException("tokenKind");
 			}
+
+			// Store information onto DOM.
+			this.CopyCurrentStartPositionTo(target);
 
 			// Get next token.
 			tokenKind = this.GetNextToken();
@@ -1927,7 +1930,7 @@ namespace Pelvitia.COBOL.Parser
 					if (!clauseOccurrenceError)
 					{
 						// Occurred first time.
-						this.ReportErrorOnPreviousToken("TMP0001I-W", this.CurrentTokenAttribute);
+						this.ReportErrorOnCurrentToken("TMP0001I-W", this.CurrentTokenAttribute);
 						clauseOccurrenceError = true;
 					}
 
@@ -2426,11 +2429,11 @@ namespace Pelvitia.COBOL.Parser
 							break;
 					}
 
-					// The phrase starts at SEPARATE. Its end is taken from the current token,
-					// which is the token after SEPARATE or CHARACTER.
+					// The phrase starts at SEPARATE. Its end is taken from the previous token,
+					// which is SEPARATE or CHARACTER.
 					separateCharacterPhrase = target.AddStringChild(CodeKind.SeparateCharacterPhrase);
 					separateCharacterPhrase.StartPosition = startPosition;
-					this.CopyCurrentEndPositionTo(separateCharacterPhrase);
+					this.CopyPreviousEndPositionTo(separateCharacterPhrase);
 					break;
 				}
 			}
