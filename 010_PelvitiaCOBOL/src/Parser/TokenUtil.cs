@@ -28,9 +28,9 @@ namespace Pelvitia.COBOL.Parser
             }
             else
             {
-                // Upper-casing matches the all-caps keys. ToUpper follows the current culture, so
-                // letter mapping can differ between cultures.
-                o = reservedWordHash[word.ToUpper()];
+                // Upper-casing matches the all-caps keys. ToUpperInvariant ignores the current
+                // culture, so letter mapping is the same in every culture.
+                o = reservedWordHash[word.ToUpperInvariant()];
             }
 
             if (o == null)
