@@ -26,22 +26,8 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
 
         /// <summary>
         /// Reads one key from an INI-format settings file. The return value is the number of
-        /// characters copied, and yopnsys treats 0 as a missing key. The value is written into
-        /// lpReturnedString's own characters, which Unicode hands over in place.
-        /// </summary>
-        [DllImport("kernel32.dll", CharSet=CharSet.Unicode)]
-        [SuppressUnmanagedCodeSecurity]
-        private static extern UInt32 GetPrivateProfileString(
-            String lpAppName,
-            String lpKeyName,
-            String lpDefault,
-            String lpReturnedString,
-            UInt32 nSize,
-            String lpFileName);
-
-        /// <summary>
-        /// Same as the String form, but the value is copied into a buffer that the caller reads
-        /// back.
+        /// characters copied, and yopnsys treats 0 as a missing key. The value is copied into
+        /// lpReturnedString, which the caller reads back.
         /// </summary>
         [DllImport("kernel32.dll", CharSet=CharSet.Unicode)]
         [SuppressUnmanagedCodeSecurity]
