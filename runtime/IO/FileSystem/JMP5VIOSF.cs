@@ -522,7 +522,6 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                     zaacbxa.axrfmba.fm1sttu2 |= 0x01;
                     return -1;
                 }//if (!wINF.Exists)
-                string wEXFH = new string(' ', wNAME_LNTH);
                 StringBuilder wEXFHB = new StringBuilder(wNAME_LNTH);
                 // The EXFH section must give an @CBR_EXFH_API entry-point name. An empty result
                 // records code 141 "LOAD-EXFH".
@@ -536,7 +535,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileSystem
                     zaacbxa.axrfmba.fm1sttu2 |= 0x01;
                     return -1;
                 }//if (GetPrivateProfileString("EXFH","@CBR_EXFH_API","",
-                wEXFH = wEXFHB.ToString();
+                string wEXFH = wEXFHB.ToString();
                 string wEXFHD = new string(' ', wNAME_LNTH);
                 wEXFHD = wEXFH + wFILE_EXTN;
                 StringBuilder wEXFHDB = new StringBuilder(wNAME_LNTH);
