@@ -1026,7 +1026,6 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				zagetstr = COBOLEnvironment.JMP1GENV(aa_pcba, ZCSQBKSZ, 0);
 				if (zagetstr != null)
 				{
-					zagetenv = 0x0000;
 					zavwa1.vw6fmacc |= ZCVSBKSZ;
 					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv >= 0 && zagetenv <= 65489)
@@ -1042,7 +1041,6 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				zagetstr = COBOLEnvironment.JMP1GENV(aa_pcba, ZCRLBKSZ, 0);
 				if (zagetstr != null)
 				{
-					zagetenv = 0x0000;
 					zavwa1.vw6fmacc |= ZCVRBKSZ;
 					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv >= 0 && zagetenv <= 65489)
@@ -1059,7 +1057,6 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				zagetstr = COBOLEnvironment.JMP1GENV(aa_pcba, ZCIXBKSZ, 0);
 				if (zagetstr != null)
 				{
-					zagetenv = 0x0000;
 					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv < 256 || zagetenv > 65489)
 					{
@@ -1071,7 +1068,6 @@ namespace Pelvitia.COBOL.Runtime.IO.RecordFile
 				zagetstr = COBOLEnvironment.JMP1GENV(aa_pcba, ZCPOOLSZ, 0);
 				if (zagetstr != null)
 				{
-					zagetenv = 0x0000;
 					if (!Int32.TryParse(zagetstr, out zagetenv)) { zagetenv = -1; }
 					if (zagetenv < 32 || zagetenv > 576)
 					{
