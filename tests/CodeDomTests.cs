@@ -135,6 +135,20 @@ namespace Pelvitia.COBOL.Tests
         }
 
         [Fact]
+        public void InheritedPropertyWithPrivateSetterIsRead()
+        {
+            // SpinCount has a public getter and a private setter.
+            var type = new CodeTypeDeclaration("TALLY");
+            type.BaseTypes.Add(typeof(System.Threading.ManualResetEventSlim));
+            var read = new CodeMemberMethod { Name = "TOTAL", ReturnType = new CodeTypeReference(typeof(int)), Attributes = MemberAttributes.Public };
+            read.Statements.Add(new CodeMethodReturnStatement(new CodePropertyReferenceExpression(new CodeThisReferenceExpression(), "SpinCount")));
+            type.Members.Add(read);
+            var text = new StringWriter();
+            new COBOLCodeProvider().GenerateCodeFromNamespace(Namespace(type), text, new CodeGeneratorOptions());
+            Assert.Contains("MOVE PROP-SPINCOUNT OF SELF TO TEMP1", text.ToString());
+        }
+
+        [Fact]
         public void ReportsSyntaxErrorWithLine()
         {
             var ex = Assert.ThrowsAny<System.Exception>(() =>

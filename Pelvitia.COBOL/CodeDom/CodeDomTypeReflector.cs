@@ -467,8 +467,8 @@ namespace Pelvitia.COBOL.CodeDom
 					if ( !includePrivate )
 					{
 						Type t = typeInfo;
-						// Same walk as for fields. A property counts as private here if either of
-						// its accessors is private.
+						// Same walk as for fields. A property counts as private here if all of
+						// its accessors are private.
 						while ( member != null && IsPrivateProperty((PropertyInfo)member) )
 						{
 							t = t.BaseType;
@@ -921,14 +921,15 @@ namespace Pelvitia.COBOL.CodeDom
 		private static bool IsPrivateProperty( PropertyInfo propInfo )
 		{
 			// GetGetMethod(true) also returns non-public accessors, so a private getter or setter
-			// is seen. A property with only one accessor is judged by that accessor alone.
+			// is seen. The property is private only when every accessor it has is private, so a
+			// public getter with a private setter can still be read.
 			MethodInfo accessor = propInfo.GetGetMethod(true);
-			if ( ( accessor != null ) && accessor.IsPrivate )
-				return true;
+			if ( ( accessor != null ) && !accessor.IsPrivate )
+				return false;
 			accessor = propInfo.GetSetMethod(true);
-			if ( ( accessor != null ) && accessor.IsPrivate )
-				return true;
-			return false;
+			if ( ( accessor != null ) && !accessor.IsPrivate )
+				return false;
+			return true;
 		}
 
 		private static bool IsPrivateEvent( EventInfo eventInfo )
