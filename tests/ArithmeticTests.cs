@@ -168,6 +168,9 @@ namespace Pelvitia.COBOL.Tests
             Assert.True(WideIntComparer.CompareWide(-1, -1, 1, 0) < 0);
             Assert.True(WideIntComparer.CompareWide(0, 1, -1, 0) > 0);
             Assert.Equal(0, WideIntComparer.CompareWide(7, 0, 7, 0));
+            // Bit fields: condition 1 (eq) holds for equal bytes, 4 (fl) never holds.
+            Assert.Equal(1, BitFieldComparer.CompareBitFields(Hex("A5"), 0, 1, 0, 0, Hex("A5"), 0, 1, 0, 0, 1, 1));
+            Assert.Equal(0, BitFieldComparer.CompareBitFields(Hex("A5"), 0, 1, 0, 0, Hex("A5"), 0, 1, 0, 0, 1, 4));
         }
 
         [Fact]

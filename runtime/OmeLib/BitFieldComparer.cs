@@ -323,9 +323,9 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
 			}
 
 			// Reaching this point means there was no early return. eq succeeds on full equality,
-			// ne fails, tr and fl always succeed, and mon, moff or an unknown code fail. A
+			// ne fails, tr always succeeds, and fl, mon, moff or an unknown code fail. A
 			// DATA_LEN_BYTE of 0 gives these same results.
-			if(COMPARE_STATE==tr || COMPARE_STATE==fl || COMPARE_STATE==eq)
+			if(COMPARE_STATE==tr || COMPARE_STATE==eq)
 			{
 				OPR=APPROBAL;
 			}else{
