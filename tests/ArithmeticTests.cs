@@ -131,6 +131,9 @@ namespace Pelvitia.COBOL.Tests
             var fromBinary = new byte[3];
             BinaryToPacked.CVPB4(fromBinary, 0, 3, 5, 3, BitConverter.GetBytes(1234567L), 0, 8);
             Assert.Equal("34567C", Hex(fromBinary));
+            // A string to a char takes its first character; an empty string gives a space.
+            Assert.Equal('A', Setc.ConvStringTOClrChar("AB"));
+            Assert.Equal(' ', Setc.ConvStringTOClrChar(""));
         }
 
         [Fact]

@@ -493,8 +493,9 @@ namespace Pelvitia.COBOL.Runtime.OmeLib
         static public char ConvStringTOClrChar(string OPD1)
         {
             char temp;
-            // Returns the first UTF-16 code unit of the string; null gives a space.
-            if (OPD1 != null)
+            // Returns the first UTF-16 code unit of the string; null or an empty string gives a
+            // space.
+            if (!String.IsNullOrEmpty(OPD1))
             {
                 char[] tempArry = OPD1.ToCharArray(0, 1);
                 temp = tempArry[0];
