@@ -31,8 +31,8 @@ namespace Pelvitia.COBOL.VisualStudio.CodeDom
 		/// </summary>
 		public virtual object CodeDomProvider
 		{
-			// A new C# provider is returned on each read of the property.
-			get { return new Microsoft.CSharp.CSharpCodeProvider(); }
+			// A new COBOL provider is returned on each read of the property.
+			get { return new VsCOBOLCodeProvider(); }
 		}
 	
 		#endregion

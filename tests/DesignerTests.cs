@@ -44,14 +44,17 @@ namespace Pelvitia.COBOL.Tests
         [Fact]
         public void DesignerRoundTripsFormClass()
         {
-            IVSMDCodeDomProvider package = new VsCOBOLCodeProvider();
-            var provider = (CodeDomProvider)package.CodeDomProvider;
-            CodeCompileUnit unit = provider.CreateParser().Parse(new StringReader(Form));
-            CodeTypeDeclaration form = unit.Namespaces[0].Types[0];
-            Assert.Contains(form.Members.Cast<CodeTypeMember>(), m => m is CodeMemberMethod && m.Name == "INITIALIZECOMPONENT");
-            string generated = Generate(provider, unit);
-            Assert.Contains("METHOD-ID. INITIALIZECOMPONENT PRIVATE.", generated);
-            Assert.Equal(generated, Generate(provider, provider.CreateParser().Parse(new StringReader(generated))));
+            // The COBOL provider and the extension provider both hand the designer a COBOL provider.
+            foreach (IVSMDCodeDomProvider package in new IVSMDCodeDomProvider[] { new VsCOBOLCodeProvider(), new VsExtensionCodeDomProvider() })
+            {
+                var provider = (CodeDomProvider)package.CodeDomProvider;
+                CodeCompileUnit unit = provider.CreateParser().Parse(new StringReader(Form));
+                CodeTypeDeclaration form = unit.Namespaces[0].Types[0];
+                Assert.Contains(form.Members.Cast<CodeTypeMember>(), m => m is CodeMemberMethod && m.Name == "INITIALIZECOMPONENT");
+                string generated = Generate(provider, unit);
+                Assert.Contains("METHOD-ID. INITIALIZECOMPONENT PRIVATE.", generated);
+                Assert.Equal(generated, Generate(provider, provider.CreateParser().Parse(new StringReader(generated))));
+            }
         }
 
         class Host : IOleServiceProvider, IVsHierarchy
