@@ -152,9 +152,10 @@ namespace CobManagedSvcs
 
 		public virtual string ResolveManagedReference(string name)
 		{
-			// Partial-name loading picks whatever version it finds; a null result throws here and
-			// is not caught.
-			return Assembly.LoadWithPartialName(name).Location;
+			// Partial-name loading picks whatever version it finds; a name it cannot find gives
+			// null, as ResolveActiveXReference does.
+			Assembly ManagedAssembly = Assembly.LoadWithPartialName(name);
+			return ManagedAssembly == null ? null : ManagedAssembly.Location;
 		}
 
 	}

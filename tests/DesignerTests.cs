@@ -176,6 +176,8 @@ namespace Pelvitia.COBOL.Tests
             // Mono has no COM type libraries: the importer refuses, and the error reaches the caller.
             ICobManagedServices services = new CCobManagedServices();
             Assert.ThrowsAny<Exception>(() => services.ImportTypeLib(new object(), "Interop.Sample", "Interop.Sample.dll", Path.GetTempPath(), null));
+            // A managed reference that cannot be loaded resolves to no path.
+            Assert.Null(new CReferenceResolver(null, Path.GetTempPath()).ResolveManagedReference("No.Such.Assembly"));
         }
 
         public class SampleControl : AxHost
