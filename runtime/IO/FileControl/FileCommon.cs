@@ -381,7 +381,7 @@ namespace Pelvitia.COBOL.Runtime.IO.FileControl
                 {(byte)'9',(byte)'2',ZCERROR,6},
                 {(byte)'9',(byte)'6',ZCERROR,2},
                 {(byte)'9',(byte)'6',ZCERROR,6},
-                {(byte)'9',(byte)'7',ZCNOTERR,6},
+                {(byte)'9',(byte)'7',ZCERROR,6},
                 {(byte)'0',(byte)'4',ZCNOTERR,0},
                 {(byte)'9',(byte)'6',ZCERROR,6},
                 {(byte)'9',(byte)'7',ZCERROR,6},
